@@ -141,18 +141,18 @@ public class AchievementHandler : IProfileData {
 
         // The int parameter carries a Map.ProvinceNames value, cast back inside
         // checkProvinceTourUnlocked.
-        Achievement tournfld = new Achievement("tournfld", "Tour Newfoundland (all cities in one tour) – Rock-Star", (int)Map.ProvinceNames.Newfoundland, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
-        Achievement tournsAch = new Achievement("tourns", "Tour Nova Scotia (all cities in one tour) – Bluenoser", (int)Map.ProvinceNames.Nova_Scotia, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
-        Achievement pei = new Achievement("tourpei", "Tour Prince Edward Island (all cities in one tour) - Islander", (int)Map.ProvinceNames.Prince_Edward_Island, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
-        Achievement tournb = new Achievement("tournb", "Tour New Brunswick (all cities in one tour) – Tons Of Funswick", (int)Map.ProvinceNames.New_Brunswick, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
+        Achievement tournfld = new Achievement("tournfld", "Tour Newfoundland (all cities in one tour) – Rock-Star", (int)Map.ProvinceNames.NewfoundlandLabrador, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
+        Achievement tournsAch = new Achievement("tourns", "Tour Nova Scotia (all cities in one tour) – Bluenoser", (int)Map.ProvinceNames.NovaScotia, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
+        Achievement pei = new Achievement("tourpei", "Tour Prince Edward Island (all cities in one tour) - Islander", (int)Map.ProvinceNames.PEI, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
+        Achievement tournb = new Achievement("tournb", "Tour New Brunswick (all cities in one tour) – Tons Of Funswick", (int)Map.ProvinceNames.NewBrunswick, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
         Achievement qb = new Achievement("tourqb", "Tour Quebec (all cities in one tour) – La Belle Province", (int)Map.ProvinceNames.Quebec, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
         Achievement ontario = new Achievement("touront", "Tour Ontario (all cities in one tour) – Upper Canadian", (int)Map.ProvinceNames.Ontario, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
         Achievement tourmtb = new Achievement("tourmtb", "Tour Manitoba (all cities in one tour) – Prairie Dog", (int)Map.ProvinceNames.Manitoba, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
         Achievement sask = new Achievement("toursask", "Tour Saskatchewan (all cities in one tour) - Flatlander", (int)Map.ProvinceNames.Saskatchewan, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
         Achievement alb = new Achievement("touralb", "Tour Alberta (all cities in one tour) – Wild Rose Rocker", (int)Map.ProvinceNames.Alberta, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
-        Achievement bc = new Achievement("tourbc", "Tour British Columbia (all cities in one tour) – Mountain Climber", (int)Map.ProvinceNames.British_Columbia, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
+        Achievement bc = new Achievement("tourbc", "Tour British Columbia (all cities in one tour) – Mountain Climber", (int)Map.ProvinceNames.BritishColumbia, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
         Achievement yukon = new Achievement("touryukon", "Tour Yukon (all cities in one tour) - Klondiker", (int)Map.ProvinceNames.Yukon, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
-        Achievement nwt = new Achievement("tournwt", "Tour Northwest Territories (all cities in one tour) – Light Up The North", (int)Map.ProvinceNames.Northwest_Territories, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
+        Achievement nwt = new Achievement("tournwt", "Tour Northwest Territories (all cities in one tour) – Light Up The North", (int)Map.ProvinceNames.NorthwestTerritories, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
         Achievement nun = new Achievement("tournun", "Tour Nunavut (all cities in one tour) – Arctic Warrior", (int)Map.ProvinceNames.Nunavut, checkProvinceTourUnlocked, Achievement.ImageType.Touring);
         Achievements.Add(tournfld);
         Achievements.Add(tournsAch);
@@ -210,10 +210,10 @@ public class AchievementHandler : IProfileData {
 		};
 		// The int parameter carries a Promotion.AdType value that both checkNational and
 		// checkRegional cast back.
-		Achievement nationalFylerAchievement = new Achievement("natflyer", "National flyer campaign – a flyer campaign in every city", (int)Promotion.AdType.FLYERS, checkNational, Achievement.ImageType.Advertising);
-		Achievement nationalPrintAchievement = new Achievement("natprint", "National print campaign – a flyer campaign in every city", (int)Promotion.AdType.PRINT, checkNational, Achievement.ImageType.Advertising);
-		Achievement nationalRadioAchievement = new Achievement("natradio", "National radio campaign – a flyer campaign in every city", (int)Promotion.AdType.RADIO, checkNational, Achievement.ImageType.Advertising);
-        Achievement nationalTeleAchievement = new Achievement("nattele", "National television campaign – a flyer campaign in every city", (int)Promotion.AdType.TELEVISION, checkNational, Achievement.ImageType.Advertising);
+		Achievement nationalFylerAchievement = new Achievement("natflyer", "National flyer campaign – a flyer campaign in every city", (int)Promotion.AdType.flyers, checkNational, Achievement.ImageType.Advertising);
+		Achievement nationalPrintAchievement = new Achievement("natprint", "National print campaign – a flyer campaign in every city", (int)Promotion.AdType.print, checkNational, Achievement.ImageType.Advertising);
+		Achievement nationalRadioAchievement = new Achievement("natradio", "National radio campaign – a flyer campaign in every city", (int)Promotion.AdType.radio, checkNational, Achievement.ImageType.Advertising);
+        Achievement nationalTeleAchievement = new Achievement("nattele", "National television campaign – a flyer campaign in every city", (int)Promotion.AdType.broadcast, checkNational, Achievement.ImageType.Advertising);
 		Achievements.Add(nationalFylerAchievement);
 		Achievements.Add(nationalPrintAchievement);
 		Achievements.Add(nationalRadioAchievement);
@@ -236,10 +236,10 @@ public class AchievementHandler : IProfileData {
 			}
 			return retVar;
 		};
-        Achievement regionalFlyerAchievement = new Achievement("regionalflyer", "Regional flyer campaign – a flyer campaign in every city in one province", (int)Promotion.AdType.FLYERS, checkRegional, Achievement.ImageType.Advertising);
-		Achievement regionalPrintAchievement = new Achievement("regionalprint", "Regional print campaign – a print campaign in every city in one province", (int)Promotion.AdType.PRINT, checkRegional, Achievement.ImageType.Advertising);
-		Achievement regionalRadioAchievement = new Achievement("regionalradio", "Regional radio campaign – a radio campaign in every city in one province", (int)Promotion.AdType.RADIO, checkRegional, Achievement.ImageType.Advertising);
-        Achievement regionalTeleAchievement = new Achievement("regionaltele", "Regional television campaign – a television campaign in every city in one province", (int)Promotion.AdType.TELEVISION, checkRegional, Achievement.ImageType.Advertising);
+        Achievement regionalFlyerAchievement = new Achievement("regionalflyer", "Regional flyer campaign – a flyer campaign in every city in one province", (int)Promotion.AdType.flyers, checkRegional, Achievement.ImageType.Advertising);
+		Achievement regionalPrintAchievement = new Achievement("regionalprint", "Regional print campaign – a print campaign in every city in one province", (int)Promotion.AdType.print, checkRegional, Achievement.ImageType.Advertising);
+		Achievement regionalRadioAchievement = new Achievement("regionalradio", "Regional radio campaign – a radio campaign in every city in one province", (int)Promotion.AdType.radio, checkRegional, Achievement.ImageType.Advertising);
+        Achievement regionalTeleAchievement = new Achievement("regionaltele", "Regional television campaign – a television campaign in every city in one province", (int)Promotion.AdType.broadcast, checkRegional, Achievement.ImageType.Advertising);
 		Achievements.Add(regionalFlyerAchievement);
 		Achievements.Add(regionalPrintAchievement);
 		Achievements.Add(regionalRadioAchievement);

@@ -1,3 +1,4 @@
+using LanreBex.Utils;
 using UnityEngine;
 
 public class AvailableSongs : ScriptableSingleton<AvailableSongs>

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using P31Utils;
 
 /// <summary>
 /// Holds one Town per entry in TownsList.Towns. Towns are saved keyed by UniqueName.

@@ -89,8 +89,8 @@ public class NegotiationSession
 		}
 		
 		lastOffer = offer;
-		// Counteroffers are also recorded as ACCEPTED; only outright refusals are REJECTED.
-		attemptStatus[attemptsMade] = attemptResult ? NegotiationAttemptStatus.ACCEPTED : NegotiationAttemptStatus.REJECTED;
+		// Counteroffers are also recorded as Success; only outright refusals are Failure.
+		attemptStatus[attemptsMade] = attemptResult ? NegotiationAttemptStatus.Success : NegotiationAttemptStatus.Failure;
 		attemptsMade += 1;
 	}
 	
