@@ -36,7 +36,13 @@ namespace UnityEngine
             foreach (var c in Scene())
                 if (c is MonoBehaviour mb && mb.routines.Count > 0)
                     foreach (var r in mb.routines.ToArray())
-                        if (Live(c) && mb.routines.Contains(r) && !r.MoveNext()) mb.routines.Remove(r);
+                    {
+                        if (!Live(c) || !mb.routines.Contains(r)) continue;
+                        bool more = false;
+                        try { more = r.MoveNext(); }
+                        catch (Exception e) { Debug.LogException(e, c); }
+                        if (!more) mb.routines.Remove(r);
+                    }
             Each("LateUpdate");
             while (pendingDestroy.Count > 0)
             {
@@ -58,8 +64,7 @@ namespace UnityEngine
             pendingDestroy.Clear();
             QuitRequested = false;
             Time.time = Time.deltaTime = Time.timeSinceLevelLoad = 0f;
-            Input.EndFrame();
-            Input.BeginFrame();
+            Input.Clear();
         }
 
         static bool Live(Component c) { return !c.destroyed && c.go.activeInHierarchy; }
@@ -157,6 +162,7 @@ namespace UnityEngine
         }
 
         internal static void EndFrame() { pressed.Clear(); }
+        internal static void Clear() { pressed.Clear(); next.Clear(); }
 
         public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key.ToString().ToLowerInvariant()); }
         public static bool GetKeyDown(string name) { return pressed.Contains(name.ToLowerInvariant()); }
