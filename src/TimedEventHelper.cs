@@ -71,7 +71,6 @@ public class TimedEventHelper : Selectable,IDragHandler
         RectTransform tempTransform = GetComponent<RectTransform>();
         Vector3 position = tempTransform.position / Screen.width;
         float delta = relativePosition - position.x;
-        EventToDisplay.ActionTime += delta;
         Manager.EditEventActionTime(delta);
         UpdateSelf();
 

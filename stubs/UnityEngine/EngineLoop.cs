@@ -154,6 +154,8 @@ namespace UnityEngine
         public static void PressKey(string name) { next.Add(name.ToLowerInvariant()); }
         /// <summary>Stand-in only: clicks a mouse button (down and up) in the next frame.</summary>
         public static void PressMouseButton(int button) { next.Add("mouse " + button); }
+        /// <summary>Stand-in only: moves the mouse pointer to a screen position.</summary>
+        public static void MoveMouse(Vector3 position) { mousePosition = position; }
 
         internal static void BeginFrame()
         {
@@ -168,7 +170,7 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return pressed.Contains(name.ToLowerInvariant()); }
         public static bool GetMouseButtonDown(int button) { return pressed.Contains("mouse " + button); }
         public static bool GetMouseButtonUp(int button) { return pressed.Contains("mouse " + button); }
-        public static Vector3 mousePosition { get { return new Vector3(0f, 0f, 0f); } }
+        public static Vector3 mousePosition { get; private set; }
         public static Touch[] touches { get { return new Touch[0]; } }
         public static Touch GetTouch(int index) { return touches[index]; }
     }
