@@ -424,6 +424,6 @@ public class AchievementHandler : IProfileData {
 
     public void ResetProfileData()
     {
-        
+        AssignDefaultValues();
     }
 }

@@ -54,9 +54,10 @@ public class CashLabel : MonoBehaviour
         // badge can still hide.
         if (targetValue != currentValue || currentChangeDisplayTime < displayChangeTime) {
             float speedAmount = seekSpeed * Time.deltaTime;
-            // Stops on the target instead of overshooting when one step would pass it.
-            if (currentValue < targetValue && currentValue + speedAmount >= targetValue ||
-                currentValue > targetValue && currentValue + speedAmount <= targetValue) {
+            // Stops on the target, and stays there while the badge shows, instead of overshooting
+            // when one step would pass it.
+            if (currentValue <= targetValue && currentValue + speedAmount >= targetValue ||
+                currentValue >= targetValue && currentValue + speedAmount <= targetValue) {
 
                 currentValue = targetValue;
             } else {

@@ -17,11 +17,14 @@ public class Cheats : MonoBehaviour
 
     
 	/// <summary>
-	/// Forces a perfect result by setting Accuracy and PerformanceRating to 1 in the manager's
-	/// summary, then clears OnCompletedGame so that handler is not raised afterwards.
+	/// Finalizes the game and forces a perfect result by setting Accuracy and PerformanceRating to
+	/// 1 in the manager's summary, hands on the game's completion, then clears OnCompletedGame so
+	/// that handler is not raised again when the song ends.
 	/// </summary>
 	public void CheatFinalizeGame()
 	{
+		manager.FinalizeRhythmGame();
+		OnRhythmGameComplete = manager.OnCompletedGame;
 		RhythmGameSummary summary = manager.rhythmGameSummary;
 		summary.Accuracy = 1f;
 		summary.PerformanceRating = 1f;

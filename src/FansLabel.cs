@@ -62,8 +62,8 @@ public class FansLabel : MonoBehaviour
     {
         if (targetValue != currentValue || currentChangeDisplayTime < displayChangeTime) {
             float speedAmount = seekSpeed * Time.deltaTime;
-            if (currentValue < targetValue && currentValue + speedAmount >= targetValue ||
-                currentValue > targetValue && currentValue + speedAmount <= targetValue) {
+            if (currentValue <= targetValue && currentValue + speedAmount >= targetValue ||
+                currentValue >= targetValue && currentValue + speedAmount <= targetValue) {
 
                 currentValue = targetValue;
             } else {

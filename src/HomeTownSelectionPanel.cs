@@ -123,12 +123,13 @@ public class HomeTownSelectionPanel : MonoBehaviour {
                     info = string.Format("Would you like {0} as a hometown?", t.Name);
                 }
 
-                ConfirmationPanel.Instance.Notice(info, ConfirmHomeTown, null);
-
-                // The cost is taken when the prompt opens, before the player answers.
-                if (isSelectingNewHometown && !Player.Instance.bank.TryAdjustBalance(-changeCost, BalanceChange.ChangeCause.MovingHometown)) {
-                    Debug.LogError("Unable to pay for moving hometown but moved anyway.");
-                }
+                // The cost is taken only when the player confirms.
+                ConfirmationPanel.Instance.Notice(info, () => {
+                    if (isSelectingNewHometown && !Player.Instance.bank.TryAdjustBalance(-changeCost, BalanceChange.ChangeCause.MovingHometown)) {
+                        Debug.LogError("Unable to pay for moving hometown but moved anyway.");
+                    }
+                    ConfirmHomeTown();
+                }, null);
             } else {
                 string balanceErrorString = string.Format("You don't have enough money to move! The total cost is ${0}", changeCost);
                 InformationPanel.Instance.Notice(balanceErrorString, null);

@@ -121,9 +121,10 @@ public class Map : MonoBehaviour, IProfileData {
     }
 
     public void ResetProfileData() {
-        // Builds new Town objects rather than resetting the existing ones.
+        // Builds new Town objects rather than resetting the existing ones, so none is home yet.
         GameMap.Clear();
         TownsList.Towns.ForEach(x => GameMap.Add(new Town(x)));
+        homeTown = null;
     }
 
     public List<Town> GetProvince(ProvinceNames name) {

@@ -79,18 +79,19 @@ public class StartMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// The profile is loaded again here before the main screen is shown.
+    /// The profile is loaded again once the main screen is shown, so a resumed tour's gig prompt
+    /// opens over it.
     /// </summary>
     void StartGame()
     {
         CanvasStack.Pop();
-        ProfileManager.Load();
         if (MainScreen != null) {
             CanvasStack.Push(MainScreen, false);    
         }
         if (TopBar != null) {
             TopBar.gameObject.SetActive(true);
         }
+        ProfileManager.Load();
     }
     void CreditsButtonAction()
     {

@@ -301,10 +301,10 @@ public class Tour
     {
         get
         {
-            // Current venue is original
-            if (nextVenueIndex <= 1)
+            // Read while the gig at nextVenueIndex is shown, so the venue before it; none for the first.
+            if (nextVenueIndex < 1)
                 return null;
-            return venues[nextVenueIndex - 2];
+            return venues[nextVenueIndex - 1];
         }
     }
 
@@ -422,10 +422,10 @@ public class Tour
 
         foreach (var entry in soldMerch)
         {
-            count += entry.Key.PlayerSetCost * entry.Value;
+            count += entry.Key.CalcRake(venue.merchCut) * entry.Value;
         }
 
-        return count * venue.merchCut;
+        return count;
     }
 
     int GetAttendance(Venue venue)

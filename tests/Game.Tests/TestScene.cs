@@ -175,8 +175,8 @@ public static class TestScene
     /// <summary>Back to the start menu with a new profile and no save file.</summary>
     public static void Fresh()
     {
-        ProfileManager.Clear();
         ProfileManager.ResetProfileData();
+        ProfileManager.Clear();
         CanvasStack.Clear();
         TopBar.gameObject.SetActive(false);
         CanvasStack.Push(StartMenu.GetComponent<Canvas>(), true);
