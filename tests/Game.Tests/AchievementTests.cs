@@ -28,13 +28,7 @@ public class AchievementTests
     [Fact]
     public void UnlocksAreSavedAndShownOneAtATimeWithImageAndConsultant()
     {
-        // The scene's achievement panel: its own canvas, one image per kind.
         AchievementPanel panel = AchievementPanel.Instance;
-        if (panel.GetComponent<Canvas>() == null)
-        {
-            panel.gameObject.AddComponent<Canvas>();
-            panel.gameObject.AddComponent<GraphicRaycaster>();
-        }
         Sprite[] sprites = LogBookScene.Sprites;
         panel.achievementImages = sprites.ToList();
         TestScene.Avatars.LargeFemaleImage = sprites[6];

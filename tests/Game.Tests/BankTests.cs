@@ -24,14 +24,6 @@ class BankFlyout
         Main.availableLoansPanel = Available;
         Main.viewLoansPanel = Held;
         Flyout.FirstPanel = Main;
-        AchievementPanel achievements = TestScene.UI.achievementPanel;
-        if (achievements.GetComponent<Canvas>() == null)
-        {
-            // The scene's achievement panel is a canvas with one image per achievement kind.
-            achievements.gameObject.AddComponent<Canvas>();
-            achievements.gameObject.AddComponent<GraphicRaycaster>();
-            achievements.achievementImages = new List<Sprite>(new Sprite[7]);
-        }
     }
 
     T Panel<T>(string name, LoanInfoItem row) where T : FlyoutPanel

@@ -113,15 +113,6 @@ static class GigScene
         TestScene.UI.playGigPanel = Prompt;
         TestScene.UI.gigResultPanel = Results;
         TestScene.UI.gameEndScreen = End;
-        AchievementPanel panel = TestScene.UI.achievementPanel;
-        if (panel.GetComponent<Canvas>() == null)
-        {
-            panel.gameObject.AddComponent<Canvas>();
-            panel.gameObject.AddComponent<GraphicRaycaster>();
-        }
-        panel.achievementImages = panel.achievementImages ?? new List<Sprite>(new Sprite[7]);
-        // Stock is kept on the shared merch types across profile resets, so start from none.
-        Player.Instance.merch.AvailableMerch.ForEach(m => m.heldQuantity = 0);
         Player.Instance.map.SetupAsHomeTown(Town(homeTown));
         TestScene.TopBar.gameObject.SetActive(true);
         CanvasStack.Push(TestScene.MainScreen, false);

@@ -46,15 +46,6 @@ class StudioScene : IDisposable
         View.resultsPanel.unfilledStars = Stars(View.resultsPanel.transform);
         Select.rhythmGameView = View;
         built.AddRange(new[] { Flyout.gameObject, View.gameObject, View.resultsPanel.gameObject, Select.InfoPanelPrefab, Game.Prefab, flair.gameObject });
-
-        // The shared achievement panel as the scene holds it: on its own canvas, one image per kind.
-        AchievementPanel panel = TestScene.UI.achievementPanel;
-        if (panel.GetComponent<Canvas>() == null)
-        {
-            panel.gameObject.AddComponent<Canvas>();
-            panel.gameObject.AddComponent<GraphicRaycaster>();
-        }
-        panel.achievementImages = panel.achievementImages ?? new List<Sprite>(new Sprite[7]);
     }
 
     static Image[] Stars(Transform parent)

@@ -153,7 +153,11 @@ public static class TestScene
             UI.tutorialContextPanel = Make<TutorialContextPanel>();
             UI.teachableMomentsPanel = Make<TeachableMomentsPanel>();
             UI.teachableMomentsPanel.tutPanel = UI.tutorialContextPanel;
+            // The achievement panel is a canvas with one image per achievement kind.
             UI.achievementPanel = Make<AchievementPanel>();
+            UI.achievementPanel.gameObject.AddComponent<Canvas>();
+            UI.achievementPanel.gameObject.AddComponent<GraphicRaycaster>();
+            UI.achievementPanel.achievementImages = new List<Sprite>(new Sprite[7]);
             UI.On();
 
             StartMenu = Make<StartMenu>();

@@ -73,7 +73,7 @@ public class TopBarTests : IDisposable
         HomeTownInfo home = HomeTown(bar);
         LogBookButton logButton = Part<LogBookButton>(bar);
         LogDisplay log = Part<LogDisplay>();
-        log.SidePanels = Enumerable.Range(0, 4).Select(i => new GameObject("Side" + i)).ToArray();
+        log.SidePanels = new[] { log.GoalsTab, log.TransactionTab, log.GraphsTab, log.ReportsTab };
         log.tabNames = new[] { "Goals", "Transactions", "Graphs", "Reports" };
         log.tabColours = new Color[4];
         logButton.LogBookDisplay = log;
