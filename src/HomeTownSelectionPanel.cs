@@ -70,6 +70,7 @@ public class HomeTownSelectionPanel : MonoBehaviour {
     /// together. The mode flag is reset only after that.
     /// </summary>
     private void ConfirmHomeTown() {
+        mapPanel.isSelectingNewHometown = false;
         mapPanel.BackToMap();
 
         CanvasStack.Pop();

@@ -289,6 +289,9 @@ public class HomeTownTests
         Assert.False(toronto.IsHomeTown);
         Assert.Equal(100, vancouver.Fans);
         Assert.Equal(TestScene.MainScreen, TestScene.Top);
+        // A later pick (a new game) is a first pick again.
+        Assert.False(HomeTownScene.Map.isSelectingNewHometown);
+        Assert.False(HomeTownScene.Map.backButton.gameObject.activeSelf);
 
         // The map's back button cancels a move: the main screen comes back, nothing changes.
         HomeTownScene.Panel.SelectNewHometown();
