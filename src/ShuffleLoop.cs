@@ -20,21 +20,10 @@ namespace LanreBex.Utils
         {
             if (next >= items.Count)
             {
-                Shuffle();
+                items.Shuffle();
                 next = 0;
             }
             return items[next++];
-        }
-
-        private void Shuffle()
-        {
-            for (int i = items.Count - 1; i > 0; i--)
-            {
-                int j = UnityEngine.Random.Range(0, i + 1);
-                T swap = items[i];
-                items[i] = items[j];
-                items[j] = swap;
-            }
         }
     }
 }
