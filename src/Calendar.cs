@@ -123,6 +123,8 @@ public class Calendar : IProfileData
 	{
 		Week = 0;
 		GameEndContinue = false;
+		// A new profile starts with no end pending.
+		GameEnd.TriggerEndGameWithCondition(null);
 
 		// Clears tick state so a reset mid-tick cannot resume the old profile's tick.
 		processingTick = null;

@@ -205,7 +205,8 @@ public class GigResultPanel : FlyoutPanel
 
         var totalFans = result.newFans;
         TotalFans.text = string.Format("{0}", totalFans);
-        TotalMoneyMade.text = string.Format("${0:#,0.00}", merchManagerIncome + ticketIncome);
+        // What the bank received: both shares after the venue's cuts, and a flat payout.
+        TotalMoneyMade.text = string.Format("${0:#,0.00}", merchManagerIncome + ticketIncome + result.payout);
 
         // Cost labels show whole dollars, while revenue labels show cents.
         MerchCostLabel.text = string.Format("${0:#,0}", totalCost);
@@ -215,9 +216,11 @@ public class GigResultPanel : FlyoutPanel
         // cut labels copied below.
         float totalManagerCosts = result.venue.cost + totalCost + merchIncome + travelCost + venueGate;
         TotalCostLabel.text = string.Format("${0:#,0}", totalManagerCosts);
-        TotalRevenueLabel.text = TotalMoneyMade.text;
+        // Since the cuts are counted as costs, the revenue here is the gross before them.
+        float grossRevenue = gateIncome + totalMerchSales + result.payout;
+        TotalRevenueLabel.text = string.Format("${0:#,0.00}", grossRevenue);
 
-        TotalProfitLabel.text = string.Format("${0:#,0}", merchManagerIncome + ticketIncome - totalManagerCosts);
+        TotalProfitLabel.text = string.Format("${0:#,0}", grossRevenue - totalManagerCosts);
 
         VenueMerchCutExpensesLabel.text = VenueMerchCutLabel.text;
         VenueTicketCutExpensesLabel.text = VenueTicketCutLabel.text;
@@ -271,7 +274,7 @@ public class GigResultPanel : FlyoutPanel
         ManagerMerchCutLabel.text = string.Format("${0}", merchSales);
         TotalMerchSalesLabel.text = string.Format("${0}", summary.MerchIncome);
         PerformanceRatingLabel.text = string.Format("{0:P}", summary.Performance);
-        TotalMoneyMade.text = string.Format("{0:#,0.00}", summary.TicketIncome + summary.MerchIncome);
+        TotalMoneyMade.text = string.Format("{0:#,0.00}", summary.TotalEarned);
         TotalFans.text = string.Format("{0}", summary.TotalFans);
     }
 

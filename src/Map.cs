@@ -159,6 +159,8 @@ public class Map : MonoBehaviour, IProfileData {
         HomeTown = t;
         t.IsHomeTown = true;
         t.Fans = ScriptableSingleton<FanSettings>.Instance.HomeTownStartingFans;
+        // The label shows the new town even when its fans stay the same.
+        HomeTownInfo.FansChanged();
     }
 
     public bool HandleFanSpread() {

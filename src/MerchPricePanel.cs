@@ -45,12 +45,13 @@ public class MerchPricePanel : FlyoutPanel, IMerchTypePanelContainer
     }
 
     /// <summary>
-    /// Each time the flyout opens, every row closes and its header picks up the current data.
+    /// Each time the flyout opens, every row takes the current game's merch, closes and refreshes its header.
     /// </summary>
     void OnEnable()
     {
         for (int i = 0; i < panels.Count; i++)
         {
+            panels[i].MerchType = Data.AvailableMerch[i];
             panels[i].RefreshHeader();
             panels[i].DetailPanelOpen = false;
         }

@@ -43,12 +43,13 @@ public class MerchStockPanel : FlyoutPanel, IMerchTypePanelContainer
     }
 
     /// <summary>
-    /// Reopening the flyout collapses all rows and refreshes their headers.
+    /// Reopening the flyout gives the rows the current game's merch, collapses them and refreshes their headers.
     /// </summary>
     void OnEnable()
     {
         for (int i = 0; i < panels.Count; i++)
         {
+            panels[i].MerchType = Data.AvailableMerch[i];
             panels[i].RefreshHeader();
             panels[i].DetailPanelOpen = false;
         }

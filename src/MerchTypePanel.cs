@@ -46,8 +46,8 @@ public class MerchTypeHeader : MonoBehaviour
         set
         {
             merchType = value;
-            // Adds a new listener on each assignment, so setting the type twice makes one click
-            // toggle twice.
+            // Replaces the listener on each assignment, so a row given new merch toggles once per click.
+            button.onClick.RemoveAllListeners();
             button.onClick.AddListener(delegate { parentPanel.OnHeaderButton(); });
             RefreshLabels();
         }

@@ -166,6 +166,8 @@ public static class ProfileManager
         {
             data.ResetProfileData();
         }
+        // A new profile has no payroll yet, so no reports.
+        Player.Instance.reports.GenerateNewReports();
         PopSaveBatch();
     }
 

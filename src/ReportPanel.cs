@@ -64,9 +64,10 @@ public class ReportPanel : MonoBehaviour {
         if (reverse.Count > 0) {
             reverse.Reverse();
         }
-        // Each range's x and y are read as whole start and end weeks for the transaction lookup.
+        // Each range's x and y are read as whole start and end weeks for the transaction lookup,
+        // which leaves out the start week: that week closed the range before, except week 0.
         foreach (Vector2 range in reverse) {
-            List<Transaction> transactions = Player.Instance.bank.TransactionHistoryRange((int)range.x, (int)range.y);
+            List<Transaction> transactions = Player.Instance.bank.TransactionHistoryRange(range.x == 0 ? -1 : (int)range.x, (int)range.y);
             buttons.Add(AddReportRangeButton(transactions, range));
         }
         

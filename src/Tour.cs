@@ -255,6 +255,8 @@ public class Tour
             // Capacity and ticket price are read from the venue at summary time, not at gig time.
             summary.PossibleTicketsSold += r.venue.capacity;
             summary.MoneyFromTickets += r.attendance * r.venue.TicketPrice;
+            summary.TicketVenueCut += r.venueCutFromTickets;
+            summary.TotalEarned += r.payout;
             summary.MoneyFromMerchVenueCut += r.venueCutofMerchSales;
 
             foreach (var mt in r.merchSales)
@@ -275,9 +277,9 @@ public class Tour
 
         summary.MerchSales = merchSales;
         summary.MerchIncome = summary.MoneyFromMerchTotal - summary.MoneyFromMerchVenueCut;
-        // TicketVenueCut is read from the summary but is not set here.
         summary.TicketIncome = summary.MoneyFromTickets - summary.TicketVenueCut;
-        summary.TotalEarned = summary.TicketIncome + summary.MerchIncome;
+        // The payouts summed above come on top of the ticket and merch income.
+        summary.TotalEarned += summary.TicketIncome + summary.MerchIncome;
         // With no gig results this divides by zero and gives NaN for a float.
         summary.Performance = summary.Performance / gigResults.Count;
 
@@ -379,6 +381,10 @@ public class Tour
 
     void AfterAdvanceTime()
     {
+        // A tour ended meanwhile, as the game end screen ends it, opens no further gig.
+        if (TourProfileData.ActiveTour != this)
+            return;
+
         if (!Finished)
         {
             UIManager.Instance.playGigPanel.Show(this);
@@ -403,6 +409,7 @@ public class Tour
         result.venue = venues[nextVenueIndex];
         result.attendance = GetAttendance(result.venue);
         result.ticketSales = result.venue.GetTicketSales(result.attendance);
+        result.venueCutFromTickets = result.attendance * result.venue.venueGate;
         result.payout = result.venue.payout;
 
         result.performance = rhythmGameSummary.PerformanceRating;

@@ -6,9 +6,9 @@ public class GameEndTests
     static GameEndScreen End { get { return GigScene.End; } }
 
     /// <summary>Plays a one-gig tour and leaves its results and achievements, so a week passes.</summary>
-    static void GigAndWeek(Venue venue)
+    static void GigAndWeek(params Venue[] venues)
     {
-        GigScene.CheatGig(GigScene.StartTour(venue));
+        GigScene.CheatGig(GigScene.StartTour(venues));
         TestScene.Press(KeyCode.Escape);
         GigScene.ConfirmAchievements();
     }
@@ -19,7 +19,7 @@ public class GameEndTests
         GigScene.Open();
         Player.Instance.BandName = "The Northern Lights";
         Player.Instance.bank.TryAdjustBalance(1000000, BalanceChange.ChangeCause.Cheating);
-        GigAndWeek(GigScene.Venue("Ottawa", 100, 8, 2));
+        GigAndWeek(GigScene.Venue("Ottawa", 100, 8, 2), GigScene.Venue("Toronto", 100, 8, 2));
 
         Assert.Equal(End.GetComponent<Canvas>(), TestScene.Top);
         Assert.Equal("SUCCESS", End.title.text);
@@ -30,10 +30,19 @@ public class GameEndTests
         TestScene.Click(GigScene.Continue);
         Assert.True(Player.Instance.calendar.GameEndContinue);
         Assert.False(End.gameObject.activeSelf);
+        // The ended tour opens no second gig.
+        Assert.False(GigScene.Prompt.gameObject.activeSelf);
+        Assert.Null(TourProfileData.ActiveTour);
+        // The band unpaid at the month's start ends nothing now, nor the next new game.
+        Player.Instance.calendar.Week = 3;
+        Player.Instance.bank.TryAdjustBalance(100 - Player.Instance.bank.Cash, BalanceChange.ChangeCause.Cheating);
         GigAndWeek(GigScene.Venue("Montreal", 100, 8, 2));
-        Assert.Equal(2, Calendar.Instance.Week);
+        Assert.Equal(4, Calendar.Instance.Week);
         Assert.False(End.gameObject.activeSelf);
         Assert.Equal(GigScene.Feed.canvas, TestScene.Top);
+        GigScene.Open();
+        GigAndWeek(GigScene.Venue("Montreal", 100, 8, 2));
+        Assert.False(End.gameObject.activeSelf);
     }
 
     [Fact]

@@ -136,7 +136,7 @@ public class GearStoreTests : IDisposable
     [Fact]
     public void TheGearLevelDecidesWhichVenuesCanBeBooked()
     {
-        VenueSearchFlyout search = TestScene.Make<VenueSearchFlyout>();
+        VenueSearchFlyout search = TestScene.Make<VenueSearchFlyout>("VenueSearch");
         built = search.gameObject;
         built.AddComponent<Canvas>();
         built.AddComponent<GraphicRaycaster>();

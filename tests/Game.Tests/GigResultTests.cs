@@ -17,6 +17,7 @@ public class GigResultTests
         Tour tour = GigScene.StartTour(venues);
         string[] from = { "Toronto", "Ottawa", "Montreal" };
         List<string> achievements = new List<string>();
+        float earned = 0, ticketIncome = 0;
         for (int i = 0; i < 3; i++)
         {
             Assert.Equal(GigScene.Prompt.GetComponent<Canvas>(), TestScene.Top);
@@ -33,6 +34,10 @@ public class GigResultTests
             Assert.Equal(venues[i].town.Name, Panel.CommunityNameLabel.text);
             Assert.Equal(cash + result.ticketSales + result.payout, Player.Instance.bank.Cash, 2);
             Assert.Equal(i == 1 ? 300f : 0f, result.payout);
+            // Money made is what the bank received, a flat payout included.
+            Assert.Equal(string.Format("${0:#,0.00}", Player.Instance.bank.Cash - cash), Panel.TotalMoneyMade.text);
+            earned += Player.Instance.bank.Cash - cash;
+            ticketIncome += result.ticketSales;
             // Travel runs from the previous stop, the first from home.
             Assert.Equal(string.Format("${0:#,0}", tour.TravelCostBetweenTowns(GigScene.Town(from[i]), venues[i].town)), Panel.TravelCostLabel.text);
             Assert.True(Panel.RevenuePanel.activeSelf);
@@ -56,6 +61,8 @@ public class GigResultTests
         TourSummary summary = tour.GetSummary();
         Assert.Equal(string.Format("{0} / 300", summary.TicketsSold), Panel.TicketsSoldLabel.text);
         Assert.Equal(summary.TotalFans.ToString(), Panel.TotalFans.text);
+        Assert.Equal(ticketIncome, summary.TicketIncome, 2);
+        Assert.Equal(string.Format("{0:#,0.00}", earned), Panel.TotalMoneyMade.text);
         TestScene.Press(KeyCode.Escape);
         Assert.Equal(GigScene.Feed.canvas, TestScene.Top);
         TestScene.Click(GigScene.Feed.CloseButton);
@@ -103,8 +110,9 @@ public class GigResultTests
             new[] { Panel.ShirtsSoldLabel.text, Panel.ShirtRevenueLabel.text, Panel.CDSSoldLabel.text, Panel.VenueMerchCutLabel.text,
                 Panel.ManagerMerchCutLabel.text, Panel.TotalMerchSalesLabel.text, Panel.TotalFans.text, Panel.TotalMoneyMade.text });
         float travel = TourProfileData.ActiveTour.TravelCostBetweenTowns(GigScene.Town("Halifax"), ottawa);
-        Assert.Equal(new[] { "$40", "$50", string.Format("${0:#,0}", travel), string.Format("${0:#,0}", 300 + travel), string.Format("${0:#,0}", 570 - travel), "$10.00", "$200.00" },
-            new[] { Panel.MerchCostLabel.text, Panel.VenueCostLabel.text, Panel.TravelCostLabel.text, Panel.TotalCostLabel.text,
+        // The expenses page: the gross less both cuts, the stock, the venue and travel is the bank's $870 less $90 and travel.
+        Assert.Equal(new[] { "$1,080.00", "$40", "$50", string.Format("${0:#,0}", travel), string.Format("${0:#,0}", 300 + travel), string.Format("${0:#,0}", 780 - travel), "$10.00", "$200.00" },
+            new[] { Panel.TotalRevenueLabel.text, Panel.MerchCostLabel.text, Panel.VenueCostLabel.text, Panel.TravelCostLabel.text, Panel.TotalCostLabel.text,
                 Panel.TotalProfitLabel.text, Panel.VenueMerchCutExpensesLabel.text, Panel.VenueTicketCutExpensesLabel.text });
 
         // Price-bound, with a campaign's 100 hype: 1,361 x 65% who can pay $20.

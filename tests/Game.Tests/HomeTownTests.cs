@@ -275,6 +275,11 @@ public class HomeTownTests
         Assert.Equal(500, bank.Cash);
 
         bank.TryAdjustBalance(1500, BalanceChange.ChangeCause.Cheating);
+        HomeTownInfo info = TestScene.Make<HomeTownInfo>();
+        info.MainScreenCanvas = TestScene.MainScreen;
+        info.On();
+        EngineLoop.Step();
+        vancouver.Fans = 100;
         TestScene.Click(HomeTownScene.TownButton("Vancouver"));
         Assert.Equal("Would you like change your hometown to Vancouver? This will cost $" + cost, ui.confirmationPanel.messageLabel.text);
         TestScene.Click(ui.confirmationPanel.cancelButton);
@@ -288,6 +293,7 @@ public class HomeTownTests
         Assert.True(vancouver.IsHomeTown);
         Assert.False(toronto.IsHomeTown);
         Assert.Equal(100, vancouver.Fans);
+        Assert.Equal("Vancouver", info.TownName.text);
         Assert.Equal(TestScene.MainScreen, TestScene.Top);
         // A later pick (a new game) is a first pick again.
         Assert.False(HomeTownScene.Map.isSelectingNewHometown);

@@ -277,13 +277,13 @@ public class LogBookTests : IDisposable
     [Fact]
     public void ReportsShowEachPayrollPeriodNewestFirst()
     {
-        Player.Instance.reports.GenerateNewReports();
         s.Open(s.Display.ReportsTabButton);
         Assert.True(s.Reports.NoReportsText.activeSelf);
         Assert.False(s.Reports.reportDisplayPanel.gameObject.activeSelf);
         Assert.Empty(s.Reports.buttons);
         TestScene.Click(s.Display.ExitButton);
 
+        bank.TryAdjustBalance(40f, BalanceChange.ChangeCause.TicketSales);
         LogBookScene.PassWeeks(4);
         bank.TryAdjustBalance(1000f, BalanceChange.ChangeCause.TicketSales);
         bank.TryAdjustBalance(200f, BalanceChange.ChangeCause.MerchSales);
@@ -313,6 +313,12 @@ public class LogBookTests : IDisposable
 
         TestScene.Click(buttons[1].GetComponent<Button>());
         Assert.Equal(new[] { LogBookScene.Sprites[0], LogBookScene.Sprites[1] }, buttons.Select(b => b.GetComponent<Button>().image.sprite));
-        Assert.Equal(new[] { "$500", "$500", "$0", "$-500" }, new[] { report.BandPayrollLabel, report.TotalExpensesLabel, report.TotalRevenueLabel, report.TotalProfitLabel }.Select(l => l.text));
+        Assert.Equal(new[] { "$500", "$500", "$40", "$-460" }, new[] { report.BandPayrollLabel, report.TotalExpensesLabel, report.TotalRevenueLabel, report.TotalProfitLabel }.Select(l => l.text));
+
+        // A new game has no reports.
+        TestScene.Click(s.Display.ExitButton);
+        ProfileManager.ResetProfileData();
+        s.Open(s.Display.ReportsTabButton);
+        Assert.Empty(s.Reports.buttons);
     }
 }

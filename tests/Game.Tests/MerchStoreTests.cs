@@ -135,6 +135,22 @@ public class MerchStoreTests : IDisposable
         Assert.Equal(100, merch.AvailableMerch[0].heldQuantity);
         Assert.Equal(216, Player.Instance.bank.Cash, 2);
         Assert.Equal("100", rows[0].header.InfoLabel.text);
+
+        // After a new game the rows show and change its merch.
+        TestScene.Click(store.Stock.BackButton);
+        TestScene.Click(store.Flyout.BackButton);
+        ProfileManager.ResetProfileData();
+        store.Open();
+        TestScene.Click(store.Flyout.Action2Button);
+        Assert.Equal("0", rows[0].header.InfoLabel.text);
+        TestScene.Click(rows[0].header.button);
+        Assert.True(rows[0].DetailPanelOpen);
+        MerchStoreScene.Adjust(rows[0], 100);
+        TestScene.Click(detail.confirmButton);
+        Assert.Equal(100, merch.AvailableMerch[0].heldQuantity);
+        TestScene.Click(store.Stock.BackButton);
+        TestScene.Click(store.Flyout.Action1Button);
+        Assert.Equal("$16.00", MerchStoreScene.Rows(store.Price)[0].header.InfoLabel.text);
     }
 
     [Fact]

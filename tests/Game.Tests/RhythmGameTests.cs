@@ -88,7 +88,7 @@ static class GigScene
 
         Prompt = OnCanvas<PlayGigPanel>("Play Gig");
         Results = TestScene.Make<GigResultPanel>("Gig Results");
-        Results.tourPlanner = TestScene.Make<TourPlanningScreen>("Tour Planning");
+        Results.tourPlanner = TestScene.Make<TourPlanningScreen>("TourPlanning");
         Feed = Results.SocialMediaFeed = TestScene.Make<FakeSocialMediaFeed>("Fan Feed");
         Feed.PostPrefab = TestScene.Prefab<Text>("Post");
         Feed.socialMediaData = TestScene.Make<FakeSocialMediaData>("Quotes", Feed.transform).On();

@@ -130,7 +130,7 @@ public class StartMenuTests
         HomeTownScene.NewGameWithHomeTown("Halifax");
         BackToMenu back = TestScene.Make<BackToMenu>();
         back.AdPanel = TestScene.Make<AdvertisingFlyout>();
-        back.TourPlanning = TestScene.Make<TourPlanningScreen>();
+        back.TourPlanning = TestScene.Make<TourPlanningScreen>("TourPlanning");
         back.On().Pressed();
         Assert.Equal(new[] { Menu }, TestScene.Stack());
         Assert.False(TestScene.TopBar.gameObject.activeSelf);

@@ -71,14 +71,14 @@ static class TourScene
         Negotiation.TryFailSprite = types[2].sprites[0];
         Negotiation.On();
 
-        Venues = OnCanvas<VenueSearchFlyout>("Venue Search");
+        Venues = OnCanvas<VenueSearchFlyout>("VenueSearch");
         Venues.FlatPayoutOnly = Child("Payout", Venues.transform);
         Venues.GatePayoutOnly = Child("Gates", Venues.transform);
         Venues.NotEnoughFansMeter = Meter(Venues.transform);
         Venues.negotiationPanel = Negotiation;
         TestScene.Wire(Venues);
 
-        Screen = OnCanvas<TourPlanningScreen>("Tour Planning");
+        Screen = OnCanvas<TourPlanningScreen>("TourPlanning");
         Screen.venueSearchFlyout = Venues;
         Screen.MapPrefab = map.gameObject;
         Screen.resultPanel = TestScene.Make<GigResultPanel>();

@@ -85,6 +85,20 @@ public class TutorialTests : IDisposable
     }
 
     [Fact]
+    public void EachScreenWithTutorialContentHasPagesOfText()
+    {
+        // Keyed by the names the scene gives those screens.
+        foreach (string name in new[] { "SubScreenContainer_Bank", "AvailableLoans", "AdvertisingAgencyMainPanel", "BuyAdvertisingPanel", "GearStore",
+            "LogBook", "MerchStore", "Negotiation", "SubScreenContainer_Studio", "TourPlanning", "VenueSearch" })
+        {
+            panel.Show(new TeachableMoment(name));
+            Assert.NotEqual((name + "TutTitle").ToUpper(), panel.Title.text);
+            Assert.True(panel.MoreButton.gameObject.activeSelf);
+        }
+        TestScene.Click(panel.ExitButton);
+    }
+
+    [Fact]
     public void ATeachableMomentShowsOnceAndSeenKeysAreSaved()
     {
         new TeachableMoment("Teachable_Budgeting").Show();
