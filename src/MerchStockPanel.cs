@@ -49,8 +49,8 @@ public class MerchStockPanel : FlyoutPanel, IMerchTypePanelContainer
     {
         for (int i = 0; i < panels.Count; i++)
         {
+            // Setting the merch type also refreshes the header.
             panels[i].MerchType = Data.AvailableMerch[i];
-            panels[i].RefreshHeader();
             panels[i].DetailPanelOpen = false;
         }
     }
