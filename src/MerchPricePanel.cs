@@ -45,15 +45,15 @@ public class MerchPricePanel : FlyoutPanel, IMerchTypePanelContainer
     }
 
     /// <summary>
-    /// Each time the flyout opens, every row takes the current game's merch, closes and refreshes its header.
+    /// Each time the flyout opens, every row closes, takes the current game's merch and refreshes its header.
     /// </summary>
     void OnEnable()
     {
         for (int i = 0; i < panels.Count; i++)
         {
-            // Setting the merch type also refreshes the header.
-            panels[i].MerchType = Data.AvailableMerch[i];
+            // The row closes first, so the header that setting the merch type refreshes shows the stored price.
             panels[i].DetailPanelOpen = false;
+            panels[i].MerchType = Data.AvailableMerch[i];
         }
     }
 

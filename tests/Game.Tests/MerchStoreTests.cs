@@ -136,8 +136,12 @@ public class MerchStoreTests : IDisposable
         Assert.Equal(216, Player.Instance.bank.Cash, 2);
         Assert.Equal("100", rows[0].header.InfoLabel.text);
 
-        // After a new game the rows show and change its merch.
+        // After a new game the rows show and change its merch, also a markup row left open.
         TestScene.Click(store.Stock.BackButton);
+        TestScene.Click(store.Flyout.Action1Button);
+        TestScene.Click(MerchStoreScene.Rows(store.Price)[2].header.button);
+        ((MerchMarkupDetailPanel)MerchStoreScene.Rows(store.Price)[2].detailPanel).slider.value = 250;
+        TestScene.Click(store.Price.BackButton);
         TestScene.Click(store.Flyout.BackButton);
         ProfileManager.ResetProfileData();
         store.Open();
@@ -150,7 +154,7 @@ public class MerchStoreTests : IDisposable
         Assert.Equal(100, merch.AvailableMerch[0].heldQuantity);
         TestScene.Click(store.Stock.BackButton);
         TestScene.Click(store.Flyout.Action1Button);
-        Assert.Equal("$16.00", MerchStoreScene.Rows(store.Price)[0].header.InfoLabel.text);
+        Assert.Equal(new[] { "$16.00", "$7.50", "$4.50" }, MerchStoreScene.Rows(store.Price).Select(r => r.header.InfoLabel.text));
     }
 
     [Fact]
