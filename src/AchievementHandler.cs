@@ -168,7 +168,7 @@ public class AchievementHandler : IProfileData {
         Achievements.Add(nwt);
         Achievements.Add(nun);
 		// mini gameplay
-		CheckUnlocked checkMiniGameUnlocked = (int num5Stars) => { return Player.Instance.performanceHistory.NumSongsFiveStarred() >= num5Stars; };
+		CheckUnlocked checkMiniGameUnlocked = (int num5Stars) => { return Player.Instance.performanceHistory.NumSongsFourStarred() >= num5Stars; };
         Achievement fourStarAch = new Achievement("5s4s", "Completed 5 songs with 4 stars or higher– Beginner Mini-Game Guru", 5, checkMiniGameUnlocked, Achievement.ImageType.Music);
 		Achievement fourStarAch10 = new Achievement("10s4s", "Completed 10 songs with 4 stars or higher– Intermediate Mini-Game Guru", 10, checkMiniGameUnlocked, Achievement.ImageType.Music);
         Achievement fourStarAch25 = new Achievement("25s4s", "Completed 25 songs with 4 stars or higher – Advanced Mini-Game Guru", 25, checkMiniGameUnlocked, Achievement.ImageType.Music);

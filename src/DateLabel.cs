@@ -11,6 +11,11 @@ public class DateLabel : MonoBehaviour
         UpdateLabel();
     }
 
+    void OnDestroy()
+    {
+        Calendar.Instance.OnWeekChanged -= UpdateLabel;
+    }
+
     void UpdateLabel()
     {
         int week = Calendar.Instance.Week;

@@ -45,6 +45,7 @@ public class ExpensePanel : MonoBehaviour {
         if (Data == null) {
             gameObject.SetActive(false);
         } else {
+            gameObject.SetActive(true);
             Reason.text = Data.Cause.Type;
 
             if (Data.Change > 0) {

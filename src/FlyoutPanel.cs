@@ -27,7 +27,7 @@ public class FlyoutPanel : MonoBehaviour, ITutorialInfo {
 			return tutorialSeen;
 		}
 		set {
-			tutorialSeen = true;
+			tutorialSeen = value;
 		}
 	}
 

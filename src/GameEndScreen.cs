@@ -16,19 +16,30 @@ public class GameEndScreen : MonoBehaviour {
 
     System.Action OnCompleteAction;
 
+    // Where Exit stands beside Continue, restored when a later game is won.
+    Vector2 exitButtonPosition;
+
+    void Awake() {
+        exitButtonPosition = ExitButton.GetComponent<RectTransform>().anchoredPosition;
+    }
+
     /// <summary>
-    /// A loss hides Continue and moves Exit to the horizontal middle. Any active tour is ended
-    /// first, and the description is a format string whose {0} is the band name.
+    /// A loss hides Continue and moves Exit to the horizontal middle of its parent; a victory shows
+    /// both where they stood. Any active tour is ended first, and the description is a format
+    /// string whose {0} is the band name.
     /// </summary>
     public void Show(GameEndCondition condition, System.Action onCompleteAction) {
         OnCompleteAction = onCompleteAction;
         CanvasStack.Push(GetComponent<Canvas>());
 
         if (!condition.IsVictory) {
-            float lossScreenWidth = ExitButton.GetComponentInParent<RectTransform>().rect.width;
+            float lossScreenWidth = ExitButton.transform.parent.GetComponent<RectTransform>().rect.width;
             Vector2 buttonPos = ExitButton.GetComponent<RectTransform>().anchoredPosition;
             ExitButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(lossScreenWidth / 2f, buttonPos.y);
             ContinueButton.SetActive(false);
+        } else {
+            ExitButton.GetComponent<RectTransform>().anchoredPosition = exitButtonPosition;
+            ContinueButton.SetActive(true);
         }
 
         if (TourProfileData.ActiveTour != null)

@@ -271,8 +271,8 @@ public class GigResultPanel : FlyoutPanel
         }
 
         VenueMerchCutLabel.text = string.Format("${0}", summary.MoneyFromMerchVenueCut);
-        ManagerMerchCutLabel.text = string.Format("${0}", merchSales);
-        TotalMerchSalesLabel.text = string.Format("${0}", summary.MerchIncome);
+        ManagerMerchCutLabel.text = string.Format("${0}", summary.MerchIncome);
+        TotalMerchSalesLabel.text = string.Format("${0}", merchSales);
         PerformanceRatingLabel.text = string.Format("{0:P}", summary.Performance);
         TotalMoneyMade.text = string.Format("{0:#,0.00}", summary.TotalEarned);
         TotalFans.text = string.Format("{0}", summary.TotalFans);

@@ -22,13 +22,14 @@ public class LoanButton : MonoBehaviour
     public void Refresh()
     {
         // id indexes AvailableLoans; a button past the end hides itself, e.g. id 2 when two loans
-        // are available.
+        // are available, and shows again once its loan is offered.
         if (id >= Player.Instance.bank.AvailableLoans.Count)
         {
             gameObject.SetActive(false);
         }
         else
         {
+            gameObject.SetActive(true);
             // Two decimals with grouping, e.g. 1500 shows "$1,500.00".
             label.text = string.Format("${0:#,0.00}", Player.Instance.bank.AvailableLoans[id].InitialValue);
         }

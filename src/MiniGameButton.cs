@@ -12,8 +12,8 @@ public class MiniGameButton : MonoBehaviour
 	void Start () 
 	{
 		ButtonComponent = GetComponent <Button> ();
-		// tapEvent must already be assigned before Start runs, which MiniGameTapEvent.SetupButton
-		// does.
-		ButtonComponent.onClick.AddListener(tapEvent.ButtonTapped);
+		// tapEvent is read on each click, so MiniGameTapEvent.SetupButton may assign it after this
+		// Start has run.
+		ButtonComponent.onClick.AddListener(() => tapEvent.ButtonTapped());
 	}
 }

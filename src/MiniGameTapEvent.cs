@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -85,8 +86,9 @@ public class MiniGameTapEvent : MonoBehaviour
             ButtonTapped();
         }
 
-        // Number keys 1–4 act as taps, the same as clicking the button.
-        if (Input.GetKeyDown((Data.PatternIndex + 1).ToString()))
+        // Number keys 1–4 act as taps, the same as clicking the button. Of the prompts on the panel
+        // with the same number, only the one nearest its beat takes the key.
+        if (Input.GetKeyDown((Data.PatternIndex + 1).ToString()) && NearestWithSameKey() == this)
         {
             ButtonTapped();
         }
@@ -113,6 +115,15 @@ public class MiniGameTapEvent : MonoBehaviour
     void OnDisable()
     {
         Success = false;
+    }
+
+    MiniGameTapEvent NearestWithSameKey()
+    {
+        return Manager.Panel.transform.Cast<Transform>()
+            .Select(t => t.GetComponent<MiniGameTapEvent>())
+            .Where(e => e != null && e.Data.PatternIndex == Data.PatternIndex)
+            .OrderBy(e => Mathf.Abs(Manager.SongTime - e.Data.ActionTime))
+            .FirstOrDefault();
     }
 
     void SetButtonAppearance()

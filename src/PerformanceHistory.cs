@@ -34,6 +34,14 @@ public class PerformanceHistory : IProfileData
         return ResultList.Where(x => (x > .8f)).ToList().Count;
     }
 
+    /// <summary>
+    /// Counts ratings strictly above 0.6, four stars or more on the same scale.
+    /// </summary>
+    public int NumSongsFourStarred()
+    {
+        return ResultList.Where(x => (x > .6f)).ToList().Count;
+    }
+
     public void ResetProfileData()
     {
         ResultList = new List<float>();

@@ -64,6 +64,7 @@ public static class ProfileManager
             --saveBatchDepth;
             if (saveBatchDepth == 0 && performSaveOnBatchEnd)
             {
+                performSaveOnBatchEnd = false;
                 Save();
             }
         }
@@ -148,6 +149,7 @@ public static class ProfileManager
         catch (Exception e)
         {
             Debug.LogError("Exception while loading: " + e);
+            return false;
         }
         finally
         {

@@ -125,6 +125,7 @@ public class ReorderableListElement : Selectable, IDragHandler
         // last sort.
         BeingDragged = false;
         ElementPanel.localScale = Vector3.one;
+        base.OnPointerUp(eventData);
     }
 
     public void OnDrag(PointerEventData eventData)

@@ -109,9 +109,9 @@ public class RhythmGameResultsPanel : MonoBehaviour
     {
         for (int i = 0; i < filledStars.Length; ++i)
         {
-            // Blue swings between -1 and 1. Each star lags the one before by 0.5 rad, so the pulse
+            // Blue swings between 0 and 1. Each star lags the one before by 0.5 rad, so the pulse
             // travels along the row.
-            filledStars[i].color = new Color(1, 1, Mathf.Sin(-Time.time * 4 + i * 0.5f) * 2 - 1);
+            filledStars[i].color = new Color(1, 1, (Mathf.Sin(-Time.time * 4 + i * 0.5f) + 1) / 2);
         }
     }
 

@@ -34,6 +34,12 @@ public class ScorePanel : MonoBehaviour
         LabelBounce = 0.0f;
     }
 
+    void OnDisable()
+    {
+        Manager.SuccessEvent -= SuccessEventHandler;
+        Manager.FailEvent -= FailEventHandler;
+    }
+
     void RegisterEvents()
     {
         Manager.SuccessEvent += SuccessEventHandler;

@@ -53,8 +53,14 @@ public class SelectedEvenInfoPanel : MonoBehaviour
 
     public void OnSubmitButtonPressed()
     {
-       // float.Parse throws on text that is not a number.
-       SetNewValues(float.Parse(StartTimeField.text), float.Parse(ActionField.text));
+       // Text that is not a number is reported and changes nothing.
+       float newStart, newAction;
+       if (!float.TryParse(StartTimeField.text, out newStart) || !float.TryParse(ActionField.text, out newAction))
+       {
+           Debug.LogError("start time and action time must be numbers", this);
+           return;
+       }
+       SetNewValues(newStart, newAction);
        UpdateText();
     }
 

@@ -46,7 +46,7 @@ public class TourSummary {
     public override string ToString() {
         try {
             StringBuilder build = new StringBuilder();
-            build.AppendLine(string.Format("Performance{0}", Performance));
+            build.AppendLine(string.Format("Performance {0}", Performance));
             build.AppendLine(string.Format("TotalFans {0}", TotalFans));
             build.AppendLine(string.Format("TotalEarned {0}", TotalEarned));
             build.AppendLine(string.Format("TicketIncome {0}", TicketIncome));

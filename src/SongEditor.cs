@@ -137,17 +137,12 @@ public class SongEditor : MonoBehaviour
     int GetHelperRail(TimedEventHelper helper)
     {
 
-        // Rails start at 0 and move down while the bar overlaps each already placed bar, taken in
-        // list order.
+        // Rails start at 0 and move down while the bar overlaps any already placed bar on its rail.
         helper.Rail = 0;
 
-        foreach (TimedEventHelper other in EventHelperList)
+        while (EventHelperList.Exists(other => EventConflict(helper, other)))
         {
-
-            while (EventConflict(helper, other))
-            {
-                helper.Rail++;
-            }
+            helper.Rail++;
         }
         return helper.Rail;
     }

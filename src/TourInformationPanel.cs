@@ -6,7 +6,9 @@ public class TourInformationPanel : MonoBehaviour {
 	public TourPlanningScreen tourPlanner;
 	public void OnConfirmTourButton()
 	{
-		// An empty tour does nothing here and shows no message.
+		// The planned venues go into the tour first. An empty tour does nothing here and shows no
+		// message.
+		tourPlanner.tour.venues = tourPlanner.reorderableList.ToList();
 		if(tourPlanner.tour.Length>0)
 		{
 			tourPlanner.TryStartTour();

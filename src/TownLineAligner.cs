@@ -62,11 +62,11 @@ public class TownLineAligner : MonoBehaviour
 
     void OnEnable()
     {
-        // Decided once on enable; outside the editor the choice is not checked again while the
-        // component stays enabled.
+        // Decided once on enable, from the best tail; outside the editor the choice is not checked
+        // again while the component stays enabled.
+        UpdateBestTail();
         shouldDrawTownLine = ShouldDrawTownLine;
         GetComponent<Image>().enabled = shouldDrawTownLine;
-        UpdateBestTail();
     }
 
     void Update()
@@ -114,8 +114,7 @@ public class TownLineAligner : MonoBehaviour
             float referenceRatio = referenceAspectRatio.x / referenceAspectRatio.y;
             //varying device aspects
             Camera cameraRef = Camera.main;
-            // Integer division of the pixel sizes, so a 1920x1080 view gives 1, not 1.78.
-            float renderingAspect = cameraRef.pixelWidth / cameraRef.pixelHeight; //w:h
+            float renderingAspect = (float)cameraRef.pixelWidth / cameraRef.pixelHeight; //w:h
 
             // Turns the pixel offset into reference-resolution units so the line length matches
             // the scaled canvas.

@@ -29,6 +29,11 @@ public class TutorialButton : MonoBehaviour
         TutorialManager.AddListener(UpdateButton);
     }
 
+    void OnDestroy()
+    {
+        TutorialManager.RemoveListener(UpdateButton);
+    }
+
     void OnEnable()
     {
         button.image.sprite = Player.Instance.consultant.getImage();

@@ -74,6 +74,11 @@ public class TutorialManager : MonoBehaviour, IProfileData
         TutorialChanges += handler;
     }
 
+    public static void RemoveListener(TutorialListChangeHandler handler)
+    {
+        TutorialChanges -= handler;
+    }
+
     static void Changes()
     {
         if (TutorialChanges != null)

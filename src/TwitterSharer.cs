@@ -41,11 +41,15 @@ public class TwitterSharer  {
         }         
         else
         {
+            // Without a username the login's success event shows the sheet.
             if (TwitterCombo.loggedInUsername() == null)
             {
                 TwitterCombo.showLoginDialog();
             }
-            ShareDialog(null);
+            else
+            {
+                ShareDialog(null);
+            }
         }
     }
 

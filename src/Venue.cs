@@ -116,9 +116,10 @@ public class Venue
             venue.merchCut = Json.Single(vars[merchCutKey]);
             venue.bandGate = Json.Single(vars[bandGateKey]);
             venue.venueGate = Json.Single(vars[venueGateKey]);
-            // The negotiation session is not rebuilt here, and locationIndex keeps its default of
-            // 0.
+            // The negotiation session is not rebuilt here. The location follows the sprite index, as
+            // in the generating constructor.
             venue.backgroundSpriteIndex = Json.Int32(vars[spriteKey]);
+            venue.locationIndex = venue.backgroundSpriteIndex;
 
             return venue;
         }

@@ -18,6 +18,7 @@ namespace UnityEngine
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
         public Vector3 localEulerAngles { get { return m_LocalEuler; } set { m_LocalEuler = value; } }
         public Quaternion rotation { get { return m_Rotation; } set { m_Rotation = value; } }
+        public Transform parent { get { return m_Parent; } }
 
         public Vector3 position
         {

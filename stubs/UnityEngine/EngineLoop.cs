@@ -105,6 +105,7 @@ namespace UnityEngine
             {
                 if (c is Transform) return;
                 Lifecycle.Disable(c);
+                if (c.awoken) Lifecycle.Send(c, "OnDestroy");
                 c.go.comps.Remove(c);
                 c.destroyed = true;
             }
@@ -113,6 +114,8 @@ namespace UnityEngine
 
         static void MarkDestroyed(GameObject g)
         {
+            foreach (var c in g.comps)
+                if (c.awoken) Lifecycle.Send(c, "OnDestroy");
             g.destroyed = true;
             objects.Remove(g);
             foreach (var c in g.comps) c.destroyed = true;

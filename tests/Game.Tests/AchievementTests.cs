@@ -104,15 +104,15 @@ public class AchievementTests
         Player.Instance.studio.NewSingleRecorded(new RhythmGameSummary { PerformanceRating = 0.5f });
         Assert.Equal(new[] { "rs" }, NewUnlocks());
 
-        // Five songs above 0.8 (exactly 0.8 does not count).
+        // Five songs of four stars or more: above 0.6 (exactly 0.6 does not count).
         for (int i = 0; i < 5; i++)
         {
-            Player.Instance.performanceHistory.AddPerformanceRating(0.8f);
+            Player.Instance.performanceHistory.AddPerformanceRating(0.6f);
         }
         Assert.Empty(NewUnlocks());
         for (int i = 0; i < 5; i++)
         {
-            Player.Instance.performanceHistory.AddPerformanceRating(0.81f);
+            Player.Instance.performanceHistory.AddPerformanceRating(0.7f);
         }
         Assert.Equal(new[] { "5s4s" }, NewUnlocks());
     }

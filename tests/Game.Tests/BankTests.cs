@@ -213,10 +213,13 @@ public class BankTests : IDisposable
         Assert.Equal("You carry three loans for The Testers. Pay one off before taking another.", b.Dialogue);
         TestScene.Click(b.Flyout.BackButton);
 
-        // A week later the bank offers loans again, but a fourth is refused.
+        // A week later the bank offers loans again (the third button is back at the next change of
+        // cash), but a fourth is refused.
         BankFlyout.PassWeek();
         Assert.Equal(3, bank.AvailableLoans.Count);
+        bank.TryAdjustBalance(100, BalanceChange.ChangeCause.TicketSales);
         TestScene.Click(b.Flyout.Action1Button);
+        Assert.True(buttons[2].gameObject.activeSelf);
         float cash = bank.Cash;
         BankFlyout.Confirm(BankFlyout.Rows(b.Available)[0]);
         Assert.Equal(InformationPanel.Instance.GetComponent<Canvas>(), TestScene.Top);

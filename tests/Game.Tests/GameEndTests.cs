@@ -73,12 +73,14 @@ public class GameEndTests
         bank.TakeLoan(bank.AvailableLoans[0]);
         bank.TryAdjustBalance(1 - bank.Cash, BalanceChange.ChangeCause.Cheating);
         float due = bank.HeldLoans[0].MinPayment;
+        RectTransform exit = End.ExitButton.GetComponent<RectTransform>();
+        exit.sizeDelta = new Vector2(160, 30);
         GigAndWeek(GigScene.Venue("Ottawa", 100, 0, 0));
         Assert.Equal(End.GetComponent<Canvas>(), TestScene.Top);
         Assert.Equal("FAILURE", End.title.text);
         Assert.Equal("A loan payment was missed. The bank took everything from your artists.", End.summary.text);
         Assert.False(End.ContinueButton.activeSelf);
-        Assert.Equal(End.ExitButton.GetComponent<RectTransform>().rect.width / 2, End.ExitButton.GetComponent<RectTransform>().anchoredPosition.x);
+        Assert.Equal(End.GetComponent<RectTransform>().rect.width / 2, exit.anchoredPosition.x);
         Assert.Equal(1 - due, bank.Cash, 2);
         TestScene.Click(GigScene.Exit);
 
@@ -92,6 +94,15 @@ public class GameEndTests
         Assert.Equal("There was no money to pay your artists, so the band split up.", End.summary.text);
         Assert.False(End.ContinueButton.activeSelf);
         Assert.Equal(-400, bank.Cash, 2);
+        TestScene.Click(GigScene.Exit);
+
+        // A later win on the same screen shows Continue, and Exit where it stood.
+        GigScene.Open();
+        bank.TryAdjustBalance(1000000, BalanceChange.ChangeCause.Cheating);
+        GigAndWeek(GigScene.Venue("Ottawa", 100, 0, 0));
+        Assert.Equal("SUCCESS", End.title.text);
+        Assert.True(End.ContinueButton.activeSelf);
+        Assert.Equal(0, exit.anchoredPosition.x);
         TestScene.Click(GigScene.Exit);
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -307,5 +308,26 @@ public class HomeTownTests
         Assert.Same(vancouver, Player.Instance.map.HomeTown);
         Assert.Equal(2000 - cost, bank.Cash);
         Assert.False(HomeTownScene.Map.backButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ATownsLineRunsFromItsPinToTheNearestTailInReferenceUnits()
+    {
+        TestScene.Start();
+        Canvas canvas = TestScene.NewCanvas("Map");
+        canvas.gameObject.AddComponent<CanvasScaler>();
+        TownLineAligner line = TestScene.Make<TownLineAligner>("Line", canvas.transform).On();
+        line.gameObject.AddComponent<Image>();
+        line.rectTransform = (RectTransform)line.transform;
+        line.townBubble = TestScene.Make<MultiTailController>("Bubble", canvas.transform).On();
+        line.townBubble.Tails = Enumerable.Range(0, 2).Select(i => TestScene.Make<LabelTail>("Tail", line.townBubble.transform).On()).ToArray();
+        line.townBubble.Tails[0].transform.localPosition = new Vector3(0, 600, 0);
+        line.townBubble.Tails[1].transform.localPosition = new Vector3(0, 384, 0);
+        canvas.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Assert.Same(line.townBubble.Tails[1], line.townBubble.ActiveTail);
+        // Half the 768-pixel height is 300 units of the 800x600 reference, at the screen's 4:3.
+        Assert.Equal(300, line.rectTransform.sizeDelta.x, 2);
+        Object.Destroy(canvas.gameObject);
     }
 }

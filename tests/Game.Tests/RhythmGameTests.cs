@@ -108,7 +108,6 @@ static class GigScene
         {
             Object.Destroy(t.gameObject);
         }
-        End.ContinueButton.SetActive(true);
         TestScene.UI.rhythmGameView = View;
         TestScene.UI.playGigPanel = Prompt;
         TestScene.UI.gigResultPanel = Results;
@@ -327,6 +326,23 @@ public class RhythmGameTests
         Assert.Same(game.rhythmGameSummary, handed);
         Assert.Equal(15, handed.Hits);
         Assert.Equal(TestScene.MainScreen, TestScene.Top);
+    }
+
+    [Fact]
+    public void ANumberKeyTapsOnlyThePromptOfThatNumberNearestItsBeat()
+    {
+        GigScene.Open();
+        SongObject song = Object.Instantiate(AvailableSongs.Instance.Songs[0]);
+        // Two prompts answering key 1, on screen together.
+        song.SongEvents = new List<MiniGameTimedEvent> { new MiniGameTimedEvent(1, 4f, 1f, "square", 0), new MiniGameTimedEvent(2, 4.5f, 1f, "square", 0) };
+        UIManager.Instance.rhythmGameView.Show(song);
+        List<MiniGameTimedEvent> e = GigScene.Events;
+        GigScene.Key(e[0]);
+        Assert.NotNull(GigScene.Tap(e[1]));
+        GigScene.Key(e[1]);
+        Assert.Equal(2, GigScene.Game.LongestStreak);
+        TestScene.Click(GigScene.Cheat);
+        TestScene.Press(KeyCode.Escape);
     }
 
     [Fact]

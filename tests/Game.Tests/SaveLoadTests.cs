@@ -60,9 +60,13 @@ public class SaveLoadTests
             player.consultant.type = Consultant.ConsultantType.Female;
             player.BandName = "The Testers";
             Tour tour = new Tour();
+            VenueType bar = ScriptableSingleton<VenueTypes>.Instance.Types[0];
             foreach (string town in new[] { "Halifax", "Moncton", "Ottawa" })
             {
-                tour.AddVenue(new Venue(ScriptableSingleton<VenueTypes>.Instance.Types[0], Town(town)));
+                // Generated until it stands at the bar's second location, which its sprite picks.
+                Venue venue;
+                do { venue = new Venue(bar, Town(town)); } while (venue.LocationSO == bar.locations[0]);
+                tour.AddVenue(venue);
             }
             tour.nextVenueIndex = 1;
             tour.StartTour();
@@ -87,6 +91,7 @@ public class SaveLoadTests
             Assert.Equal("Show 2 of 3", prompt.nextGigNumber.text);
             Assert.Equal("Moncton, NewBrunswick", prompt.nextGigLocation.text);
             Assert.Equal(3, TourProfileData.ActiveTour.Length);
+            Assert.All(TourProfileData.ActiveTour.venues, v => Assert.Same(bar.locations[1], v.LocationSO));
             Assert.Equal(cash, bank.Cash);
             Assert.Equal(payroll, bank.BandsPayroll);
             Assert.Equal(transactions, bank.TransactionHistory.Count);
@@ -142,5 +147,8 @@ public class SaveLoadTests
         Assert.False(ProfileManager.Load());
         ProfileManager.PopSaveBatch();
         Assert.Equal("Other", Player.Instance.BandName);
+        // A save cut short is refused too.
+        File.WriteAllText(SaveFile, "{\"version\":1,");
+        Assert.False(ProfileManager.Load());
     }
 }

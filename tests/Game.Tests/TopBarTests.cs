@@ -171,6 +171,11 @@ public class TopBarTests : IDisposable
         Assert.Equal("Week 2, Month 2", date.label.text);
         ProfileManager.ResetProfileData();
         Assert.Equal("Week 1, Month 1", date.label.text);
+        // A destroyed label follows the weeks no more.
+        UnityEngine.Object.Destroy(date.gameObject);
+        EngineLoop.Step();
+        BankFlyout.PassWeek();
+        Assert.Equal("Week 1, Month 1", date.label.text);
     }
 
     [Fact]

@@ -444,6 +444,19 @@ public class TourPlanningTests
     }
 
     [Fact]
+    public void TheInformationPanelsConfirmStartsThePlannedTour()
+    {
+        TourScene.Open();
+        TourScene.Book("Ottawa");
+        TourInformationPanel info = TestScene.Make<TourInformationPanel>();
+        info.tourPlanner = TourScene.Screen;
+        info.OnConfirmTourButton();
+        Assert.Equal("Ottawa", TourProfileData.ActiveTour.NextVenue.town.Name);
+        Assert.Equal(0, TourScene.Screen.reorderableList.Count);
+        Object.Destroy(info.gameObject);
+    }
+
+    [Fact]
     public void ConfirmingAnEmptyOrUnaffordableTourStartsNothing()
     {
         TourScene.Open();

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -30,9 +29,6 @@ public class TutorialTests : IDisposable
         UnityEngine.Object.Destroy(screen.gameObject);
         UnityEngine.Object.Destroy(button.gameObject);
         EngineLoop.Step();
-        // The button's listener on the tutorial list goes with it.
-        FieldInfo changes = typeof(TutorialManager).GetField("TutorialChanges", BindingFlags.NonPublic | BindingFlags.Static);
-        changes.SetValue(null, Delegate.Remove((Delegate)changes.GetValue(null), Delegate.CreateDelegate(typeof(TutorialManager.TutorialListChangeHandler), button, "UpdateButton")));
     }
 
     [Fact]
@@ -81,6 +77,12 @@ public class TutorialTests : IDisposable
         Assert.False(button.gameObject.activeSelf);
         TutorialManager.Remove(noTutorial);
         Assert.True(button.gameObject.activeSelf);
+        // A destroyed button follows the list no more.
+        UnityEngine.Object.Destroy(button.gameObject);
+        EngineLoop.Step();
+        TutorialManager.Push(noTutorial);
+        Assert.True(button.gameObject.activeSelf);
+        TutorialManager.Remove(noTutorial);
         UnityEngine.Object.Destroy(noTutorial.gameObject);
     }
 
