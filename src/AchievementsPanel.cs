@@ -45,8 +45,8 @@ public class AchievementsPanel : MonoBehaviour {
 
     private GameObject AddAchievementsItem(Achievement achievement)
     {
-        GameObject logBookDataLine = (GameObject)Instantiate(AchievementItemPrefab);
-        RectTransform rect = (RectTransform)logBookDataLine.GetComponent<RectTransform>();
+        GameObject logBookDataLine = Instantiate(AchievementItemPrefab);
+        RectTransform rect = logBookDataLine.GetComponent<RectTransform>();
         // worldPositionStays is true, so the scale is reset to 1 right after to undo any scale
         // change from reparenting.
         rect.SetParent(transform, true);

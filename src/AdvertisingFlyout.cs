@@ -91,7 +91,7 @@ public class AdvertisingFlyout : Flyout
     // Create the instance of the prefab
     void InstantiateMapPanel()
     {
-        GameObject map = Instantiate(MapPrefab) as GameObject;
+        GameObject map = Instantiate(MapPrefab);
         mapPanel = map.GetComponent<MapPanel>();
         // Set before SetActive(true) below so the embedded map is already suppressed when it
         // activates.
@@ -142,7 +142,7 @@ public class AdvertisingFlyout : Flyout
     /// <param name="province"></param>
     void CreateProvinceHeader(Map.ProvinceNames province)
     {
-        GameObject ProvinceHeader = Instantiate(CurrentAdsHeaderPrefab) as GameObject;
+        GameObject ProvinceHeader = Instantiate(CurrentAdsHeaderPrefab);
         ProvinceHeader.transform.SetParent(CampaignsPanel, false);
         CurrentAdCampaignHeader header = ProvinceHeader.GetComponent<CurrentAdCampaignHeader>();
         header.Init(province);
@@ -157,7 +157,7 @@ public class AdvertisingFlyout : Flyout
     /// <param name="ad"></param>
     void CreateAdvertLabel(Map.ProvinceNames province, Town town, AdCampaign ad)
     {
-        GameObject label = Instantiate(CurrentAdsLabelPrefab) as GameObject;
+        GameObject label = Instantiate(CurrentAdsLabelPrefab);
         
         // A name like "province : town : adType" makes each label easy to find in the hierarchy.
         label.name = string.Format("{0} : {1} : {2}", province, town.Name, ad.adType);

@@ -38,7 +38,7 @@ public class BeatAccuracyDisplay : MonoBehaviour
 
     void SpawnFlair(BeatAccuracyFlair flairType)
     {
-        var obj = Instantiate(flairType, spawnPoint.transform.position, spawnPoint.transform.rotation) as BeatAccuracyFlair;
+        var obj = Instantiate(flairType, spawnPoint.transform.position, spawnPoint.transform.rotation);
         // Passing true keeps the spawn point's world position when the flair is reparented.
         obj.transform.SetParent(transform, true);
         existingFlair.Add(obj);

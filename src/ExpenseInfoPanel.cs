@@ -66,7 +66,7 @@ public class ExpenseInfoPanel : MonoBehaviour
 
     private void CreateAndAddLoanInfoLine(Loan loan, int lineCount)
     {
-        GameObject lineResource = Instantiate(LoanInfoLinePrefab) as GameObject;
+        GameObject lineResource = Instantiate(LoanInfoLinePrefab);
         lineResource.transform.SetParent(LoanDataDisplayPanel.transform, true);
         lineResource.transform.localScale = Vector3.one;
         LogBookLoanExpenseInfo lineScript = lineResource.GetComponent<LogBookLoanExpenseInfo>();

@@ -51,7 +51,7 @@ public class GearStoreBuyPanel : FlyoutPanel{
     }
 
     private void AddGearListEntryForType(GearType type){
-        GearStoreListEntry entry = Instantiate(gearListEntryPrefab) as GearStoreListEntry;
+        GearStoreListEntry entry = Instantiate(gearListEntryPrefab);
         // Passing false keeps the prefab's local layout when it is placed under the list.
         entry.transform.SetParent(gearListParent.transform, false);
         entry.Init(this, type);

@@ -54,7 +54,7 @@ public class HomeTownSelectionPanel : MonoBehaviour {
     /// Placed as first sibling so the map draws behind the panel's other UI.
     /// </summary>
     private void InstantiateMapPanel() {
-        GameObject o = (GameObject)Instantiate(MapPanelPrefab);
+        GameObject o = Instantiate(MapPanelPrefab);
         o.transform.SetParent(MapPanelParent, false);
 
         RectTransform rect = o.GetComponent<RectTransform>();

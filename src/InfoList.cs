@@ -54,7 +54,7 @@ public class InfoList : MonoBehaviour
 
         foreach (Pair pair in pairs)
         {
-            GameObject pairGO = Instantiate(pairPrefab) as GameObject;
+            GameObject pairGO = Instantiate(pairPrefab);
             // true keeps the instance's world position instead of its prefab-local offsets.
             pairGO.transform.SetParent(transform, true); 
 

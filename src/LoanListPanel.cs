@@ -61,7 +61,7 @@ public abstract class LoanListPanel : FlyoutPanel
         // For each loan in the Loans list, load the prefab and set up the UI
         foreach (Loan loan in Loans)
         {
-            LoanInfoItem newItem = Instantiate(LoanInfoPrefab) as LoanInfoItem;
+            LoanInfoItem newItem = Instantiate(LoanInfoPrefab);
             // false keeps the prefab's local layout under the list parent.
             newItem.transform.SetParent(LoanListParent.transform, false);
             LoanInfoItem item = newItem.GetComponent<LoanInfoItem>();

@@ -33,7 +33,7 @@ public class MerchPricePanel : FlyoutPanel, IMerchTypePanelContainer
         {
             // Rows are made once in Awake, so merch that becomes available later gets no row until
             // the panel is rebuilt.
-            MerchTypePanel panel = Instantiate(typePanelPrefab) as MerchTypePanel;
+            MerchTypePanel panel = Instantiate(typePanelPrefab);
             panel.transform.SetParent(transform, true);
             panel.transform.localScale = Vector3.one;
             panel.ParentPanel = this;

@@ -31,7 +31,7 @@ public class MerchStockPanel : FlyoutPanel, IMerchTypePanelContainer
         // Rows are made once in Awake from the merch available at that moment.
         for (int i = 0; i < Data.AvailableMerch.Count; i++)
         {
-            MerchTypePanel panel = Instantiate(typePanelPrefab) as MerchTypePanel;
+            MerchTypePanel panel = Instantiate(typePanelPrefab);
             panel.transform.SetParent(transform, true);
             panel.transform.localScale = Vector3.one;
             panel.ParentPanel = this;

@@ -344,7 +344,7 @@ public class MiniGameTimedEventManager : MonoBehaviour
 	void Update () 
 	{
         // Escape pauses only while this canvas is on top of the stack.
-        if (Input.GetKeyDown(KeyCode.Escape) && (UnityEngine.Object) CanvasStack.Peek() == GetComponent<Canvas>())
+        if (Input.GetKeyDown(KeyCode.Escape) && CanvasStack.Peek() == GetComponent<Canvas>())
         {
             TogglePauseSong();
         }
@@ -426,7 +426,7 @@ public class MiniGameTimedEventManager : MonoBehaviour
 
 		void StartTimedEventTap (MiniGameTimedEvent toStart)
 		{
-			var o = Instantiate (Prefab) as GameObject;
+			var o = Instantiate(Prefab);
 			o.transform.SetParent (Panel.transform, true);
 			var p = o.GetComponent <MiniGameTapEvent> ();
 			if (p != null) {

@@ -182,7 +182,7 @@ public class RecordingStudioSongSelectPanel : FlyoutPanel
 	{
 		// The prefab is parented with worldPositionStays true, so scale is reset to one afterwards
 		// to undo any parent scaling.
-		GameObject spawnedObject = (GameObject)Instantiate(InfoPanelPrefab);
+		GameObject spawnedObject = Instantiate(InfoPanelPrefab);
 		spawnedObject.transform.SetParent(ListParent.transform, true);
 		RectTransform thisRect = spawnedObject.GetComponent<RectTransform>();
 		thisRect.localScale = Vector3.one;

@@ -62,7 +62,7 @@ public class ReorderableList : MonoBehaviour
 
     public void Add(Venue venueData)
     {
-        GameObject newElenent = Instantiate(ElementPrefab) as GameObject;
+        GameObject newElenent = Instantiate(ElementPrefab);
         newElenent.GetComponent<RectTransform>().SetParent(transform, true);
 
         newElenent.name = ElementPrefab.name + " " + venueData.town.Name + " " + venueData.Name;

@@ -93,7 +93,7 @@ public class ReportPanel : MonoBehaviour {
 
     GameObject AddReportRangeButton(List<Transaction> t, Vector2 range)
     {
-        GameObject spawnedObject = (GameObject)Instantiate(ReportButtonPrefab);
+        GameObject spawnedObject = Instantiate(ReportButtonPrefab);
         RectTransform rectTrans = spawnedObject.GetComponent<RectTransform>();
         // Buttons are parented to this panel's own transform, which ReportsRangeButton relies on
         // to find its ReportPanel.

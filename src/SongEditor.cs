@@ -150,7 +150,7 @@ public class SongEditor : MonoBehaviour
     void AddHelperDisplay(MiniGameTimedEvent e)
     {
 
-        GameObject Temp = (GameObject)GameObject.Instantiate(TimedEventHelper);
+        GameObject Temp = Instantiate(TimedEventHelper);
 
         Temp.transform.SetParent(TimedEventsPanel.transform, true);
 

@@ -56,7 +56,7 @@ public class TourPlanningScreen : MonoBehaviour, ITutorialInfo
     }
     void InstantiateMapPanel()
     {
-        GameObject mapObj = Instantiate(MapPrefab) as GameObject;
+        GameObject mapObj = Instantiate(MapPrefab);
         mapPanel = mapObj.GetComponent<MapPanel>();
         mapPanel.SuppressTutorial = false;
         RectTransform mapRect = mapObj.GetComponent<RectTransform>();

@@ -82,7 +82,7 @@ public class TransactionHistoryPanel : MonoBehaviour
     void AddDivider(Transaction transaction)
     {
         //add the row
-        GameObject row = (GameObject)Instantiate(DividerPrefab);
+        GameObject row = Instantiate(DividerPrefab);
         RectTransform rt = row.GetComponent<RectTransform>();
         rt.SetParent(transform, true);
         rt.localScale = Vector3.one;
@@ -94,7 +94,7 @@ public class TransactionHistoryPanel : MonoBehaviour
     ExpensePanel AddInfoPanel(Transaction transaction)
     {
         //add the row
-        GameObject row = (GameObject)Instantiate(ExpensePanelPrefab);
+        GameObject row = Instantiate(ExpensePanelPrefab);
         RectTransform rt = row.GetComponent<RectTransform>();
         rt.SetParent(transform, true);
         rt.localScale = Vector3.one;

@@ -33,7 +33,7 @@ public class TutorialManager : MonoBehaviour, IProfileData
         seenTutorials = new List<string>();
 
         // Expects a list of strings. Any other element type throws on the cast.
-        foreach (var item in (IEnumerable)listFromJson)
+        foreach (var item in listFromJson)
         {
             seenTutorials.Add((string)item);
         }
