@@ -52,7 +52,7 @@ public class AchievementHandler : IProfileData {
 		Achievements.Add(cities25);
 
 		//MONEY:
-		CheckUnlocked checkMoneyUnlocked = (int cashGained) => { return Player.Instance.bank.Cash >= cashGained + 1000f; };
+		CheckUnlocked checkMoneyUnlocked = (int cashGained) => { return Player.Instance.bank.Cash >= cashGained + Bank.StartingCash; };
         Achievement money500 = new Achievement("m500","Make your first $500 – Cash In The Bank",500, checkMoneyUnlocked, Achievement.ImageType.Money);
         Achievement money1000 = new Achievement("m1000", "Make $1000 – That’s Grand",1000, checkMoneyUnlocked, Achievement.ImageType.Money);
         Achievement money5000 = new Achievement("m5000", "Make $5000 – Bring Home The Bacon",5000, checkMoneyUnlocked, Achievement.ImageType.Money);

@@ -34,7 +34,7 @@ public class HeldLoansPanel : LoanListPanel {
             case 0:
                 dialogue = Localization.Get(loansNone_dialogue);
                 break;
-            case 3:
+            case Bank.MaxHeldLoans:
                 // The localized max text takes the band name at {0}, with "your artists" as the
                 // fallback.
                 dialogue = string.Format(Localization.Get(loansMax_dialogue),

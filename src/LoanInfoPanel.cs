@@ -74,7 +74,7 @@ public class LoanInfoPanel : MonoBehaviour {
 		} else if (LoanToDisplay.IsProposal) {
 			this.ConfirmAction = delegate{
 				// Offers are refused once three loans are held.
-				if (Player.Instance.bank.HeldLoans.Count >= 3)
+				if (Player.Instance.bank.HeldLoans.Count >= Bank.MaxHeldLoans)
 				{
 					InformationPanel.Instance.Notice("You have reached the maximum number of loans. You must repay one of your current loans before taking another.", null);
 				}

@@ -133,7 +133,7 @@ public class NegotiationPanel : FlyoutPanel
             UpdateDialogueAccepted();
             HideOfferButton();
         }
-        else if (session.attemptsMade >= 3)
+        else if (session.attemptsMade >= NegotiationSession.MAX_ATTEMPTS)
         {
             UpdateDialogueCounterOfferFinal();
             HideOfferButton();
@@ -194,7 +194,7 @@ public class NegotiationPanel : FlyoutPanel
 
     void NegotiateCost()
     {
-        if (session.attemptsMade >= 3)
+        if (session.attemptsMade >= NegotiationSession.MAX_ATTEMPTS)
         {
             Debug.LogWarning("Tried to negotiate cost when max attempts already reached");
             return;
@@ -214,7 +214,7 @@ public class NegotiationPanel : FlyoutPanel
                 OfferCountered();
             else OfferRejected();
 
-            if (session.attemptsMade >= 3) // Set dialogue or change button on their last offer
+            if (session.attemptsMade >= NegotiationSession.MAX_ATTEMPTS) // Set dialogue or change button on their last offer
             {
                 UpdateDialogueCounterOfferFinal();
                 HideOfferButton();
