@@ -36,12 +36,12 @@ public class BeatAccuracyDisplay : MonoBehaviour
         }
     }
 
-    void SpawnFlair(BeatAccuracyFlair flairType)
+    void SpawnFlair(BeatAccuracyFlair flairPrefab)
     {
-        var obj = Instantiate(flairType, spawnPoint.transform.position, spawnPoint.transform.rotation);
+        var flair = Instantiate(flairPrefab, spawnPoint.transform.position, spawnPoint.transform.rotation);
         // Passing true keeps the spawn point's world position when the flair is reparented.
-        obj.transform.SetParent(transform, true);
-        existingFlair.Add(obj);
+        flair.transform.SetParent(transform, true);
+        existingFlair.Add(flair);
     }
 
     void OnDisable()

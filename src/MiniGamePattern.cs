@@ -20,12 +20,12 @@ public class MiniGamePattern
         // become zero.
         if (positions.Length != 4)
         {
-            var pos = new Vector2[4];
-            for (var x = 0; x < positions.Length && x < pos.Length; x++)
+            var resized = new Vector2[4];
+            for (var x = 0; x < positions.Length && x < resized.Length; x++)
             {
-                pos[x] = positions[x];
+                resized[x] = positions[x];
             }
-            positions = pos;
+            positions = resized;
             return true;
         }
         return false;

@@ -19,11 +19,11 @@ public class MiniGameReadyCountdown : MonoBehaviour
             countdownLabel.text = precountdown;
             return;
         }
-        float secPerElapsedCountdown = manager.SongToPlay.SecondsPerBeat * (float) countdown.Length;
+        float countdownDuration = manager.SongToPlay.SecondsPerBeat * (float) countdown.Length;
         var elapsedTime = manager.GameActiveTime - manager.CountdownStartTime;
         // Each label lasts one beat. Example: four labels at 0.5 s per beat span 2 s, so 1.2 s
         // elapsed shows label index 2.
-        int numElapsedCountdowns = (int) (elapsedTime / secPerElapsedCountdown * (float)countdown.Length);
+        int numElapsedCountdowns = (int) (elapsedTime / countdownDuration * (float)countdown.Length);
 
         if (numElapsedCountdowns >= countdown.Length)
         {

@@ -21,9 +21,9 @@ public class MiniGameTimedEvent
         }
     }
 
-	public MiniGameTimedEvent(int i, float ActionTime, float VisibleDuration, string patternName, int patternIndex)
+	public MiniGameTimedEvent(int id, float ActionTime, float VisibleDuration, string patternName, int patternIndex)
 	{
-		Id = i;
+		Id = id;
 		Duration = VisibleDuration;
         this.ActionTime = ActionTime;
         this.PatternName = patternName;

@@ -214,8 +214,8 @@ public class MiniGameTimedEventManager : MonoBehaviour
 
     public int GetBeat()
     {
-        float secondsInBeat = SongToPlay.bpm / 60f;
-        float beat = secondsInBeat * SongPlayer.time;
+        float beatsPerSecond = SongToPlay.bpm / 60f;
+        float beat = beatsPerSecond * SongPlayer.time;
 
         return Mathf.FloorToInt(beat);
     }
@@ -378,37 +378,37 @@ public class MiniGameTimedEventManager : MonoBehaviour
 
     public void FinalizeRhythmGame()
     {
-        RhythmGameSummary retVal = new RhythmGameSummary();
-        retVal.Hits = SuccessCount;
-        retVal.Score = Score;
-        retVal.LongestStreak = LongestStreak;
-        retVal.SongPlayed = SongToPlay;
+        RhythmGameSummary summary = new RhythmGameSummary();
+        summary.Hits = SuccessCount;
+        summary.Score = Score;
+        summary.LongestStreak = LongestStreak;
+        summary.SongPlayed = SongToPlay;
         // Divides by the song's event count, so a song with no events gives NaN.
-        retVal.Accuracy = (float)SuccessCount / (float)SongToPlay.EventCount;
-        retVal.PerformanceRating = PerformanceRating;
-        retVal.Perfects = hitsByQuality[SuccessQuality.Perfect];
-        retVal.Goods = hitsByQuality[SuccessQuality.Good];
-        retVal.Bads = hitsByQuality[SuccessQuality.Bad];
-        retVal.Misses = hitsByQuality[SuccessQuality.Miss];
+        summary.Accuracy = (float)SuccessCount / (float)SongToPlay.EventCount;
+        summary.PerformanceRating = PerformanceRating;
+        summary.Perfects = hitsByQuality[SuccessQuality.Perfect];
+        summary.Goods = hitsByQuality[SuccessQuality.Good];
+        summary.Bads = hitsByQuality[SuccessQuality.Bad];
+        summary.Misses = hitsByQuality[SuccessQuality.Miss];
 
-        rhythmGameSummary = retVal;
+        rhythmGameSummary = summary;
     }
 
     public void SkipRhythmGame()
     {
-        RhythmGameSummary retVal = new RhythmGameSummary();
-        retVal.Hits = 0;
-        retVal.Score = 0;
-        retVal.LongestStreak = 0;
-        retVal.SongPlayed = SongToPlay;
-        retVal.Accuracy = 0;
-        retVal.PerformanceRating = 0;
-        retVal.Perfects = 0;
-        retVal.Goods = 0;
-        retVal.Bads = 0;
-        retVal.Misses = 0;
+        RhythmGameSummary summary = new RhythmGameSummary();
+        summary.Hits = 0;
+        summary.Score = 0;
+        summary.LongestStreak = 0;
+        summary.SongPlayed = SongToPlay;
+        summary.Accuracy = 0;
+        summary.PerformanceRating = 0;
+        summary.Perfects = 0;
+        summary.Goods = 0;
+        summary.Bads = 0;
+        summary.Misses = 0;
 
-        rhythmGameSummary = retVal;
+        rhythmGameSummary = summary;
     }
 
 	void GenerateResults()
@@ -426,16 +426,16 @@ public class MiniGameTimedEventManager : MonoBehaviour
 
 		void StartTimedEventTap (MiniGameTimedEvent toStart)
 		{
-			var o = Instantiate(Prefab);
-			o.transform.SetParent (Panel.transform, true);
-			var p = o.GetComponent <MiniGameTapEvent> ();
-			if (p != null) {
-				p.Data = toStart;
+			var tapObject = Instantiate(Prefab);
+			tapObject.transform.SetParent (Panel.transform, true);
+			var tapEvent = tapObject.GetComponent <MiniGameTapEvent> ();
+			if (tapEvent != null) {
+				tapEvent.Data = toStart;
 			}
 			// The argument and EventOnDeck.Current are the same event at every call site.
 			ActiveEvents.Add (EventOnDeck.Current);
-			p.Manager = this;
-			o.SetActive (true);
+			tapEvent.Manager = this;
+			tapObject.SetActive (true);
 		}
 
 		void TryStartNewEvent ()

@@ -121,9 +121,9 @@ public class RhythmGameResultsPanel : MonoBehaviour
         {
             // Star i is full once stars reaches i+1, e.g. 2.5 gives 1, 1, 0.5, 0, 0. unfilledStars
             // must be at least as long as filledStars.
-            float alpha = Mathf.Clamp01(stars - i);
-            filledStars[i].fillAmount = alpha;
-            unfilledStars[i].fillAmount = 1.0f - alpha;
+            float fill = Mathf.Clamp01(stars - i);
+            filledStars[i].fillAmount = fill;
+            unfilledStars[i].fillAmount = 1.0f - fill;
             filledStars[i].enabled = false;
             filledStars[i].enabled = true;
             unfilledStars[i].enabled = false;

@@ -79,19 +79,19 @@ public class SongEditor : MonoBehaviour
 
         foreach (Transform t in TimedEventsPanel.transform)
         {
-            TimedEventHelper tempHelper = t.GetComponent<TimedEventHelper>();
-            tempHelper.ThrowIfNull("------>EventHelperNull");
+            TimedEventHelper helper = t.GetComponent<TimedEventHelper>();
+            helper.ThrowIfNull("------>EventHelperNull");
 
 
             // The selected bar is kept so a drag in progress keeps its object; the rest are
             // destroyed and rebuilt.
-            if (tempHelper.Id != EventToEdit)
+            if (helper.Id != EventToEdit)
             {
                 Destroy(t.gameObject);
             }
             else
             {
-                EventHelperList.Add(tempHelper);
+                EventHelperList.Add(helper);
             }
 
         }
@@ -150,18 +150,18 @@ public class SongEditor : MonoBehaviour
     void AddHelperDisplay(MiniGameTimedEvent e)
     {
 
-        GameObject Temp = Instantiate(TimedEventHelper);
+        GameObject helperObject = Instantiate(TimedEventHelper);
 
-        Temp.transform.SetParent(TimedEventsPanel.transform, true);
+        helperObject.transform.SetParent(TimedEventsPanel.transform, true);
 
-        TimedEventHelper tempHelper = Temp.GetComponent<TimedEventHelper>();
-        tempHelper.Id = e.Id;
-        tempHelper.Manager = this;
+        TimedEventHelper helper = helperObject.GetComponent<TimedEventHelper>();
+        helper.Id = e.Id;
+        helper.Manager = this;
         // The rail is worked out before the bar joins EventHelperList, so it is never compared
         // with itself.
-        tempHelper.Rail = GetHelperRail(tempHelper);
-        EventHelperList.Add(tempHelper);
-        tempHelper.UpdateSelf();
+        helper.Rail = GetHelperRail(helper);
+        EventHelperList.Add(helper);
+        helper.UpdateSelf();
 
 
     }
@@ -239,12 +239,12 @@ public class SongEditor : MonoBehaviour
 
         // Clearing the selection for one rebuild lets the edited bar be destroyed and redrawn with
         // its new times and rail; the selection is then restored.
-        int Temp = EventToEdit;
+        int selectedEvent = EventToEdit;
         EventToEdit = -1;
 
         UpdateDisplay();
 
-        EventToEdit = Temp;
+        EventToEdit = selectedEvent;
       
     }
 

@@ -47,12 +47,12 @@ public class SongObject : ScriptableObject
 		CSVData file = CSVReader.ReadFile(path);
 		string timingGroup = string.Empty;
       
-		int numberOfColumnsPerRow = 4;
-		int barNumber = 0;
-        int headerRow = 1;
+		int beatsPerBar = 4;
+		int patternIndex = 0;
+        int firstDataRow = 1;
 
         // Row 0 is the header.
-        for (int i = headerRow; i < file.Count; ++i)
+        for (int i = firstDataRow; i < file.Count; ++i)
         {
             // Bar and beat are 1-based in the file. E.g. bar 3, beat 2 at 120 bpm: (2*4+1)*0.5 =
             // 4.5 s.
@@ -60,28 +60,28 @@ public class SongObject : ScriptableObject
             float beat = float.Parse(file.data[i].data[1]) - 1;
 
             // Out-of-range beats are only warned about and still used.
-            if (beat >= numberOfColumnsPerRow || beat < 0)
+            if (beat >= beatsPerBar || beat < 0)
             {
                 Debug.LogWarning("Weird beat value (" + file.data[i].data[1] + ") on line " + i );
             }
 
-            float time = (bar * numberOfColumnsPerRow + beat) * SecondsPerBeat;
+            float time = (bar * beatsPerBar + beat) * SecondsPerBeat;
             int duration = 1;
-            int notation = i;
+            int eventId = i;
 
-            // A group name carries forward until a row names a new one. barNumber counts rows
+            // A group name carries forward until a row names a new one. patternIndex counts rows
             // since that group began, 0 on the naming row.
             if (file.data[i].data.Length >= 3 && !string.IsNullOrEmpty(file.data[i].data[2]))
             {
                 timingGroup = file.data[i].data[2];
-                barNumber = 0;
+                patternIndex = 0;
             }
-            else if (i > headerRow)
+            else if (i > firstDataRow)
             {
-                ++barNumber;
+                ++patternIndex;
             }
 
-            SongEvents.Add(new MiniGameTimedEvent(notation, time, duration, timingGroup, barNumber));
+            SongEvents.Add(new MiniGameTimedEvent(eventId, time, duration, timingGroup, patternIndex));
         }
     }
 

@@ -131,12 +131,12 @@ public class TimedEventHelper : Selectable,IDragHandler
 
         // ActionTime sets the right edge (anchorMax) and StartTime the left (anchorMin), both as
         // fractions of clip length.
-        float leftScreenPosition = EventToDisplay.ActionTime / Manager.Song.SongAudio.length;
-        float rightScreenPosition = EventToDisplay.StartTime / Manager.Song.SongAudio.length;
+        float rightEdge = EventToDisplay.ActionTime / Manager.Song.SongAudio.length;
+        float leftEdge = EventToDisplay.StartTime / Manager.Song.SongAudio.length;
         RectTransform tempTransform = GetComponent<RectTransform>();
         // Each rail lowers the bar by 0.02 of the parent height; the bar is 0.02 tall.
-        tempTransform.anchorMax = new Vector2(leftScreenPosition, 0.5f - 0.02f * Rail);
-        tempTransform.anchorMin = new Vector2(rightScreenPosition, 0.48f - 0.02f * Rail);
+        tempTransform.anchorMax = new Vector2(rightEdge, 0.5f - 0.02f * Rail);
+        tempTransform.anchorMin = new Vector2(leftEdge, 0.48f - 0.02f * Rail);
         // Zero offsets make the bar fill its anchors exactly.
         tempTransform.offsetMin = tempTransform.offsetMax = Vector2.zero;
    }
