@@ -168,7 +168,7 @@ public class AchievementHandler : IProfileData {
         Achievements.Add(nwt);
         Achievements.Add(nun);
 		// mini gameplay
-		CheckUnlocked checkMiniGameUnlocked = (int num5Stars) => { return Player.Instance.performanceHistory.NumSongsFourStarred() >= num5Stars; };
+		CheckUnlocked checkMiniGameUnlocked = (int numFourStarSongs) => { return Player.Instance.performanceHistory.NumSongsFourStarred() >= numFourStarSongs; };
         Achievement fourStarAch = new Achievement("5s4s", "Completed 5 songs with 4 stars or higher– Beginner Mini-Game Guru", 5, checkMiniGameUnlocked, Achievement.ImageType.Music);
 		Achievement fourStarAch10 = new Achievement("10s4s", "Completed 10 songs with 4 stars or higher– Intermediate Mini-Game Guru", 10, checkMiniGameUnlocked, Achievement.ImageType.Music);
         Achievement fourStarAch25 = new Achievement("25s4s", "Completed 25 songs with 4 stars or higher – Advanced Mini-Game Guru", 25, checkMiniGameUnlocked, Achievement.ImageType.Music);
@@ -210,11 +210,11 @@ public class AchievementHandler : IProfileData {
 		};
 		// The int parameter carries a Promotion.AdType value that both checkNational and
 		// checkRegional cast back.
-		Achievement nationalFylerAchievement = new Achievement("natflyer", "National flyer campaign – a flyer campaign in every city", (int)Promotion.AdType.flyers, checkNational, Achievement.ImageType.Advertising);
+		Achievement nationalFlyerAchievement = new Achievement("natflyer", "National flyer campaign – a flyer campaign in every city", (int)Promotion.AdType.flyers, checkNational, Achievement.ImageType.Advertising);
 		Achievement nationalPrintAchievement = new Achievement("natprint", "National print campaign – a flyer campaign in every city", (int)Promotion.AdType.print, checkNational, Achievement.ImageType.Advertising);
 		Achievement nationalRadioAchievement = new Achievement("natradio", "National radio campaign – a flyer campaign in every city", (int)Promotion.AdType.radio, checkNational, Achievement.ImageType.Advertising);
         Achievement nationalTeleAchievement = new Achievement("nattele", "National television campaign – a flyer campaign in every city", (int)Promotion.AdType.broadcast, checkNational, Achievement.ImageType.Advertising);
-		Achievements.Add(nationalFylerAchievement);
+		Achievements.Add(nationalFlyerAchievement);
 		Achievements.Add(nationalPrintAchievement);
 		Achievements.Add(nationalRadioAchievement);
 		Achievements.Add(nationalTeleAchievement);

@@ -45,15 +45,15 @@ public class AchievementsPanel : MonoBehaviour {
 
     private GameObject AddAchievementsItem(Achievement achievement)
     {
-        GameObject logBookDataLine = Instantiate(AchievementItemPrefab);
-        RectTransform rect = logBookDataLine.GetComponent<RectTransform>();
+        GameObject achievementItem = Instantiate(AchievementItemPrefab);
+        RectTransform rect = achievementItem.GetComponent<RectTransform>();
         // worldPositionStays is true, so the scale is reset to 1 right after to undo any scale
         // change from reparenting.
         rect.SetParent(transform, true);
         rect.localScale = new Vector3(1, 1, 1);
-        AchievementDisplayItem gameAchievmentItem = logBookDataLine.GetComponent<AchievementDisplayItem>();
-        gameAchievmentItem.setAchievement(achievement);
-        return logBookDataLine;
+        AchievementDisplayItem displayItem = achievementItem.GetComponent<AchievementDisplayItem>();
+        displayItem.setAchievement(achievement);
+        return achievementItem;
     }
 
 }

@@ -79,9 +79,9 @@ public class BalanceChange
     
     private void Validate()
     {
-        bool expectedSign = Cause.IsExpense;
+        bool expectsNegative = Cause.IsExpense;
 
-        if ((expectedSign && Change > 0) || (!expectedSign && Change < 0))
+        if ((expectsNegative && Change > 0) || (!expectsNegative && Change < 0))
         {
             Debug.LogWarning("Abnormal balance change (sign mismatch to change cause) " 
                              + "Value: " + Change + " Description: " + Description);

@@ -60,9 +60,9 @@ public class Bank : MonoBehaviour, IProfileData
         }
         else
         {
-            string message = string.Format(Localization.Get(notEnoughCashKey), amountNeeded);
-            string message2 = string.Format(Localization.Get(notEnoughCashKeyGetALoanKey), amountNeeded);
-            InformationPanel.Instance.Notice(Player.Instance.bank.IsCreditAvailable ? message2 : message, null);
+            string notEnoughCashMessage = string.Format(Localization.Get(notEnoughCashKey), amountNeeded);
+            string getALoanMessage = string.Format(Localization.Get(notEnoughCashKeyGetALoanKey), amountNeeded);
+            InformationPanel.Instance.Notice(Player.Instance.bank.IsCreditAvailable ? getALoanMessage : notEnoughCashMessage, null);
         }
     }
     #endregion

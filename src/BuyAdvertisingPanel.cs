@@ -285,10 +285,10 @@ public class BuyAdvertisingPanel : MonoBehaviour, ITutorialInfo
         if (town.RunningAdCampaign(ad, out oldAdCampaign))
         {
             // Weeks to restore. A campaign still at full length gives 0 weeks and a cost of 0.
-            int newtime = ad.Duration - oldAdCampaign.Duration;
+            int weeksToRestore = ad.Duration - oldAdCampaign.Duration;
             float campaignCostPerWeek = ad.CostForTown(town) / ad.Duration;
             
-            cost = newtime * campaignCostPerWeek;
+            cost = weeksToRestore * campaignCostPerWeek;
         }
         else
         {

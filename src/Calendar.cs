@@ -151,9 +151,9 @@ public class Calendar : IProfileData
 				processingTick = null;
 				// When the game end check returns true, the completion callback is not invoked
 				// here but handed to the end check.
-				bool ignore_code = !Instance.GameEndContinue && GameEnd.CheckForGameEnd(onTickComplete);
+				bool handedToGameEnd = !Instance.GameEndContinue && GameEnd.CheckForGameEnd(onTickComplete);
 
-				if (!ignore_code)
+				if (!handedToGameEnd)
 				{
 					// The callback is cleared before it is invoked, so it may start the next
 					// AdvanceTime.

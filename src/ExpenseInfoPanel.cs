@@ -56,15 +56,15 @@ public class ExpenseInfoPanel : MonoBehaviour
         if (loansToShow == null)
             loansToShow = new List<LogBookLoanExpenseInfo>();
 
-        int count = 0;
+        int lineIndex = 0;
         foreach (var loan in CurrentLoans)
         {
-            // count sets the alternating row background and is passed to the row's Init.
-            CreateAndAddLoanInfoLine(loan, count++);
+            // lineIndex sets the alternating row background and is passed to the row's Init.
+            CreateAndAddLoanInfoLine(loan, lineIndex++);
         }
     }
 
-    private void CreateAndAddLoanInfoLine(Loan loan, int lineCount)
+    private void CreateAndAddLoanInfoLine(Loan loan, int lineIndex)
     {
         GameObject lineResource = Instantiate(LoanInfoLinePrefab);
         lineResource.transform.SetParent(LoanDataDisplayPanel.transform, true);
@@ -74,10 +74,10 @@ public class ExpenseInfoPanel : MonoBehaviour
 		//set background sprite colour
         Image image = lineResource.GetComponent<Image>();
         // Even rows use lineSprite1 and odd rows lineSprite2, giving striped lines.
-        image.sprite = (lineCount % 2 == 0) ? lineSprite1 : lineSprite2;
+        image.sprite = (lineIndex % 2 == 0) ? lineSprite1 : lineSprite2;
       
 		//Initial values for the log
-        lineScript.Init(loan, lineCount);
+        lineScript.Init(loan, lineIndex);
         loansToShow.Add(lineScript);
     }
 

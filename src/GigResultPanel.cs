@@ -134,8 +134,8 @@ public class GigResultPanel : FlyoutPanel
 
 
 
-        var venueCutTotal = 0.0f;   
-        var totalCost = 0.0f;
+        var venueMerchCut = 0.0f;   
+        var merchStockCost = 0.0f;
         var totalMerchSales = 0.0f;
         var travelCost = 0.0f;
         
@@ -147,7 +147,7 @@ public class GigResultPanel : FlyoutPanel
             
             var price = kvp.Key.PlayerSetCost;
             var rake = kvp.Key.CalcRake(result.venue.merchCut);
-            totalCost += count * kvp.Key.unitCost;
+            merchStockCost += count * kvp.Key.unitCost;
 
             // Ids other than shirt, cd and poster still add to the totals but get no row of their
             // own.
@@ -168,7 +168,7 @@ public class GigResultPanel : FlyoutPanel
             }
 
             totalMerchSales += count * price;
-            venueCutTotal += count * rake;
+            venueMerchCut += count * rake;
         }
 
         // Hometown gigs cost nothing to travel to. Elsewhere, travel runs from the previous
@@ -194,27 +194,24 @@ public class GigResultPanel : FlyoutPanel
             travelCost = TourProfileData.ActiveTour.TravelCostBetweenTowns(srcTown, dstTown);
         }
 
-        // Despite its name, merchIncome holds the venue's merch cut. The manager keeps the rest of
-        // gross sales.
-        var merchIncome = venueCutTotal;
-        var merchManagerIncome = totalMerchSales - merchIncome;
+        // The manager keeps what the venue's merch cut leaves of gross sales.
+        var merchManagerIncome = totalMerchSales - venueMerchCut;
 
-        VenueMerchCutLabel.text = string.Format("${0:#,0.00}", merchIncome);
+        VenueMerchCutLabel.text = string.Format("${0:#,0.00}", venueMerchCut);
         ManagerMerchCutLabel.text = string.Format("${0:#,0.00}", merchManagerIncome);
         TotalMerchSalesLabel.text = string.Format("${0:#,0.00}", totalMerchSales);
 
-        var totalFans = result.newFans;
-        TotalFans.text = string.Format("{0}", totalFans);
+        TotalFans.text = string.Format("{0}", result.newFans);
         // What the bank received: both shares after the venue's cuts, and a flat payout.
         TotalMoneyMade.text = string.Format("${0:#,0.00}", merchManagerIncome + ticketIncome + result.payout);
 
         // Cost labels show whole dollars, while revenue labels show cents.
-        MerchCostLabel.text = string.Format("${0:#,0}", totalCost);
+        MerchCostLabel.text = string.Format("${0:#,0}", merchStockCost);
         TravelCostLabel.text = string.Format("${0:#,0}", travelCost);
         VenueCostLabel.text = string.Format("${0:#,0}", result.venue.cost);
         // Sums venue hire, merch stock, travel and both venue cuts. The expenses page repeats the
         // cut labels copied below.
-        float totalManagerCosts = result.venue.cost + totalCost + merchIncome + travelCost + venueGate;
+        float totalManagerCosts = result.venue.cost + merchStockCost + venueMerchCut + travelCost + venueGate;
         TotalCostLabel.text = string.Format("${0:#,0}", totalManagerCosts);
         // Since the cuts are counted as costs, the revenue here is the gross before them.
         float grossRevenue = gateIncome + totalMerchSales + result.payout;

@@ -54,13 +54,13 @@ public class HomeTownSelectionPanel : MonoBehaviour {
     /// Placed as first sibling so the map draws behind the panel's other UI.
     /// </summary>
     private void InstantiateMapPanel() {
-        GameObject o = Instantiate(MapPanelPrefab);
-        o.transform.SetParent(MapPanelParent, false);
+        GameObject mapPanelObject = Instantiate(MapPanelPrefab);
+        mapPanelObject.transform.SetParent(MapPanelParent, false);
 
-        RectTransform rect = o.GetComponent<RectTransform>();
+        RectTransform rect = mapPanelObject.GetComponent<RectTransform>();
         rect.SetAsFirstSibling();
 
-        mapPanel = o.GetComponent<MapPanel>();
+        mapPanel = mapPanelObject.GetComponent<MapPanel>();
         mapPanel.UseInternalBackToMapButton = true;
         mapPanel.ShowHypeMeter = false;
     }
@@ -109,19 +109,19 @@ public class HomeTownSelectionPanel : MonoBehaviour {
     /// On a first pick the cost is 0. Cash must be strictly greater than the cost, so an exact
     /// balance is refused.
     /// </summary>
-    public void SelectTown(Town t, TownButton b) {
-            if(t.IsHomeTown){
-                string message = string.Format("Your hometown is already {0}.", t.Name);
+    public void SelectTown(Town town, TownButton button) {
+            if(town.IsHomeTown){
+                string message = string.Format("Your hometown is already {0}.", town.Name);
                 InformationPanel.Instance.Notice(message, null);
             }else{
-            selectedTown = t;
+            selectedTown = town;
             int changeCost = isSelectingNewHometown ? (int)CalculateCostToMove(selectedTown, Player.Instance.map.HomeTown) : 0;
             if (Player.Instance.bank.Cash > changeCost) {
                 string info = string.Empty;
                 if (isSelectingNewHometown) {
-                    info = string.Format("Would you like change your hometown to {0}? This will cost ${1}", t.Name, changeCost);
+                    info = string.Format("Would you like change your hometown to {0}? This will cost ${1}", town.Name, changeCost);
                 } else {
-                    info = string.Format("Would you like {0} as a hometown?", t.Name);
+                    info = string.Format("Would you like {0} as a hometown?", town.Name);
                 }
 
                 // The cost is taken only when the player confirms.
@@ -142,8 +142,8 @@ public class HomeTownSelectionPanel : MonoBehaviour {
     /// Moving costs the same as a tour trip between the two towns.
     /// </summary>
     public float CalculateCostToMove(Town oldTown, Town newTown) {
-        Tour tourTestObject = new Tour();
-        return tourTestObject.TravelCostBetweenTowns(oldTown, newTown);
+        Tour tour = new Tour();
+        return tour.TravelCostBetweenTowns(oldTown, newTown);
     }
     /// <summary>
     /// Escape first leaves the province zoom; from the full map it returns to the start menu.

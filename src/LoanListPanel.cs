@@ -75,13 +75,13 @@ public abstract class LoanListPanel : FlyoutPanel
         {
             // Links are made only after every item exists, so each item gets the other n - 1; e.g.
             // 4 items give 3 siblings each.
-            LoanInfoItem o = CreatedElements[i];
-            o.Siblings = new List<LoanInfoItem>();
+            LoanInfoItem element = CreatedElements[i];
+            element.Siblings = new List<LoanInfoItem>();
             for (int j = 0; j < CreatedElements.Count; ++j)
             {
                 if (j != i)
                 {
-                    o.Siblings.Add(CreatedElements[j]);
+                    element.Siblings.Add(CreatedElements[j]);
                 }
             }
             

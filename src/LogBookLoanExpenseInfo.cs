@@ -11,11 +11,11 @@ public class LogBookLoanExpenseInfo : MonoBehaviour
     public Text weeklyPaymentLabel;
 
     /// <summary>
-    /// lineCount is the line's 0-based place in the list, so the first line reads "Loan 1".
+    /// lineIndex is the line's 0-based place in the list, so the first line reads "Loan 1".
     /// </summary>
-    public void Init(Loan loan, int lineCount)
+    public void Init(Loan loan, int lineIndex)
     {
-        loanNameLabel.text = string.Format("Loan {0}", lineCount + 1);
+        loanNameLabel.text = string.Format("Loan {0}", lineIndex + 1);
         amountOwedLabel.text = string.Format("${0:#,0.00}", loan.CurrentValue);
         weeklyPaymentLabel.text = string.Format("${0:#,0.00}", loan.MinPayment);
     }

@@ -148,7 +148,7 @@ public class Map : MonoBehaviour, IProfileData {
         return GameMap.GetRandom();
     }
 
-    public void SetupAsHomeTown(Town t) {
+    public void SetupAsHomeTown(Town town) {
         // Only one town carries the home town flag, so the old flag is cleared first. The new home
         // town's fans are overwritten with the starting amount.
         Town oldHomeTown = GameMap.Find(x => x.IsHomeTown);
@@ -156,9 +156,9 @@ public class Map : MonoBehaviour, IProfileData {
             oldHomeTown.IsHomeTown = false;
         }
 
-        HomeTown = t;
-        t.IsHomeTown = true;
-        t.Fans = ScriptableSingleton<FanSettings>.Instance.HomeTownStartingFans;
+        HomeTown = town;
+        town.IsHomeTown = true;
+        town.Fans = ScriptableSingleton<FanSettings>.Instance.HomeTownStartingFans;
         // The label shows the new town even when its fans stay the same.
         HomeTownInfo.FansChanged();
     }

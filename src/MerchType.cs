@@ -73,11 +73,11 @@ public class MerchType
 	
 	public void FromJson(object jsonObject)
 	{
-		IList l = jsonObject as IList;
-		heldQuantity = Json.Int32(l[0]);
-		PercentMarkup = Json.Single(l[1]);
+		IList values = jsonObject as IList;
+		heldQuantity = Json.Int32(values[0]);
+		PercentMarkup = Json.Single(values[1]);
         // Older saves with two entries start totalSales at 0.
-        totalSales = (l.Count > 2) ? Json.Int32(l[2]) : 0;
+        totalSales = (values.Count > 2) ? Json.Int32(values[2]) : 0;
 	}
 	
 	public void AddUnits(int units)
@@ -102,13 +102,13 @@ public class MerchType
 	public bool TryPurchaseUnits(int units)
 	{
 		// The discounted cost is charged per unit. Units are added only after payment succeeds.
-		float orderSize = units * UnitCostForOrderSize(units);
-		bool success = Player.Instance.bank.TryAdjustBalance(-orderSize, BalanceChange.ChangeCause.MerchPurchase);
+		float orderCost = units * UnitCostForOrderSize(units);
+		bool success = Player.Instance.bank.TryAdjustBalance(-orderCost, BalanceChange.ChangeCause.MerchPurchase);
 		if (success) {
 			AddUnits(units);
 		}
 		else {
-			Bank.ShowInsufficientFundsMessage(orderSize);
+			Bank.ShowInsufficientFundsMessage(orderCost);
 		}
 		
 		return success;

@@ -183,8 +183,8 @@ public class NegotiationPanel : FlyoutPanel
         if (session.lastOffer > 0)
         {
             LastOfferLine.gameObject.SetActive(true);
-            float lastOffer = CostToDisplayPoint(session.lastOffer);
-            LastOfferLine.anchorMax = LastOfferLine.anchorMin = new Vector2(lastOffer, 0.5f);
+            float lastOfferPoint = CostToDisplayPoint(session.lastOffer);
+            LastOfferLine.anchorMax = LastOfferLine.anchorMin = new Vector2(lastOfferPoint, 0.5f);
         }
         else
         {

@@ -51,16 +51,16 @@ public class Payroll : IProfileData {
     /// Calendar.ContinueAdvanceTime. Ticks that aren't the start of a month do nothing.
     /// </summary>
     private bool OnTimeAdvanced(Calendar calendar) {
-        bool returnValue = false;
+        bool noticeShown = false;
         if (!calendar.IsStartOfMonth) {
             return false;
         }
 
         {
             // The charge is recorded against the previous calendar week.
-            int currentWeek = Calendar.Instance.Week - 1;
+            int previousWeek = Calendar.Instance.Week - 1;
             var change = new BalanceChange(-payrollAmount, BalanceChange.ChangeCause.Payroll, null,
-                currentWeek);
+                previousWeek);
             if (! Player.Instance.bank.TryAdjustBalance(change))
             {
                 Player.Instance.bank.ForceAdjustBalance(change);
@@ -73,11 +73,11 @@ public class Payroll : IProfileData {
         // both figures. The monthly total is cleared only afterwards, so the calculation reads the
         // month just ended.
         float nextMonthPayroll = CalcNextPayroll(payrollAmount);
-        returnValue = ShowPayrollMessage(payrollAmount, nextMonthPayroll);
+        noticeShown = ShowPayrollMessage(payrollAmount, nextMonthPayroll);
         Debug.Log("boop");
         payrollAmount = nextMonthPayroll;
         thisMonthApplicableBalanceChange = 0f;
-        return returnValue;
+        return noticeShown;
     }
 
     private bool ShowPayrollMessage(float thisMonthPayroll, float nextMonthPayroll) {

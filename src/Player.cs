@@ -111,9 +111,9 @@ public class Player : MonoBehaviour, IProfileData
 		{
 				// Older saves held only the hype number, not a list.
 				if (jsonObject is IList) {
-						IList l = jsonObject as IList;
-						GlobalHype = Json.Single (l [0]);
-						BandName = l [1] as String;
+						IList values = jsonObject as IList;
+						GlobalHype = Json.Single (values [0]);
+						BandName = values [1] as String;
 			} else {
 				GlobalHype = Json.Single(jsonObject);
 				BandName = String.Empty;

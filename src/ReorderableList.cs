@@ -62,11 +62,11 @@ public class ReorderableList : MonoBehaviour
 
     public void Add(Venue venueData)
     {
-        GameObject newElenent = Instantiate(ElementPrefab);
-        newElenent.GetComponent<RectTransform>().SetParent(transform, true);
+        GameObject elementObject = Instantiate(ElementPrefab);
+        elementObject.GetComponent<RectTransform>().SetParent(transform, true);
 
-        newElenent.name = ElementPrefab.name + " " + venueData.town.Name + " " + venueData.Name;
-        ReorderableListElement newElement = newElenent.GetComponent<ReorderableListElement>();
+        elementObject.name = ElementPrefab.name + " " + venueData.town.Name + " " + venueData.Name;
+        ReorderableListElement newElement = elementObject.GetComponent<ReorderableListElement>();
         if (newElement)
         {
             newElement.Container = this;
@@ -82,7 +82,7 @@ public class ReorderableList : MonoBehaviour
         else
         {
             Debug.LogError("Missing ReorderableListElement component on prefab", this);
-            Destroy(newElenent);
+            Destroy(elementObject);
         }
     }
     public void Remove(ReorderableListElement e)

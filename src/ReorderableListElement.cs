@@ -51,10 +51,10 @@ public class ReorderableListElement : Selectable, IDragHandler
 
     private void GetReferenceResolution()
     {
-        Image parent = gameObject.GetComponent<Image>();
-        if (parent.canvas != null)
+        Image image = gameObject.GetComponent<Image>();
+        if (image.canvas != null)
         {
-            referenceResolution = parent.canvas.GetComponent<CanvasScaler>();
+            referenceResolution = image.canvas.GetComponent<CanvasScaler>();
         }
         else
         {

@@ -24,7 +24,7 @@ public class ReportDisplayPanel : MonoBehaviour {
 
     public void DisplayTransactions(List<Transaction> transactions)
     {
-        float loanP = 0f;
+        float loanPayments = 0f;
         float travelCost = 0f;
         float merchCost = 0f;
         float venueCost = 0f;
@@ -43,7 +43,7 @@ public class ReportDisplayPanel : MonoBehaviour {
         // causes not listed here are left out of every total.
         foreach (Transaction t in transactions) {
             if (t.Change.Cause == BalanceChange.ChangeCause.LoanPayment) {
-                loanP += Mathf.Abs(t.Change.Change);
+                loanPayments += Mathf.Abs(t.Change.Change);
             } else if (t.Change.Cause == BalanceChange.ChangeCause.Travel) {
                 travelCost += Mathf.Abs(t.Change.Change);
             } else if (t.Change.Cause == BalanceChange.ChangeCause.MerchPurchase) {
@@ -65,7 +65,7 @@ public class ReportDisplayPanel : MonoBehaviour {
             }
         }
         
-        LoanPaymentsLabel.text = string.Format("${0}", loanP);
+        LoanPaymentsLabel.text = string.Format("${0}", loanPayments);
         TravelCostsLabel.text = string.Format("${0}", travelCost);
         MerchCostsLabel.text = string.Format("${0}", merchCost);
         VenueCostsLabel.text = string.Format("${0}", venueCost);
@@ -82,7 +82,7 @@ public class ReportDisplayPanel : MonoBehaviour {
 
         // Profit is sales minus costs, e.g. sales 300 and costs 450 show "$-150"; it is cut to a
         // whole number toward zero, unlike the other labels.
-        totalCosts = loanP + travelCost + merchCost + venueCost + gearCost + songCost + adCost + payroll;
+        totalCosts = loanPayments + travelCost + merchCost + venueCost + gearCost + songCost + adCost + payroll;
         totalSales = ticketSale + merchSale;
         TotalExpensesLabel.text = string.Format("${0}", totalCosts);
         TotalRevenueLabel.text = string.Format("${0}", totalSales);

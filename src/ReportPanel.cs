@@ -60,13 +60,13 @@ public class ReportPanel : MonoBehaviour {
             return;
         }
         buttons = new List<GameObject>();
-        List<Vector2> reverse = new List<Vector2>(Player.Instance.reports.StartAndEndDates);
-        if (reverse.Count > 0) {
-            reverse.Reverse();
+        List<Vector2> newestFirst = new List<Vector2>(Player.Instance.reports.StartAndEndDates);
+        if (newestFirst.Count > 0) {
+            newestFirst.Reverse();
         }
         // Each range's x and y are read as whole start and end weeks for the transaction lookup,
         // which leaves out the start week: that week closed the range before, except week 0.
-        foreach (Vector2 range in reverse) {
+        foreach (Vector2 range in newestFirst) {
             List<Transaction> transactions = Player.Instance.bank.TransactionHistoryRange(range.x == 0 ? -1 : (int)range.x, (int)range.y);
             buttons.Add(AddReportRangeButton(transactions, range));
         }
@@ -91,7 +91,7 @@ public class ReportPanel : MonoBehaviour {
         reportDisplayPanel.DisplayTransactions(TransactionsList);
     }
 
-    GameObject AddReportRangeButton(List<Transaction> t, Vector2 range)
+    GameObject AddReportRangeButton(List<Transaction> transactions, Vector2 range)
     {
         GameObject spawnedObject = Instantiate(ReportButtonPrefab);
         RectTransform rectTrans = spawnedObject.GetComponent<RectTransform>();
@@ -99,9 +99,9 @@ public class ReportPanel : MonoBehaviour {
         // to find its ReportPanel.
         rectTrans.SetParent(transform, true);
         rectTrans.localScale = Vector3.one;
-        ReportsRangeButton hmmm = spawnedObject.GetComponent<ReportsRangeButton>();
-        hmmm.TransactionList = t;
-        hmmm.DateRange = range;
+        ReportsRangeButton rangeButton = spawnedObject.GetComponent<ReportsRangeButton>();
+        rangeButton.TransactionList = transactions;
+        rangeButton.DateRange = range;
         return spawnedObject;
     }
 }

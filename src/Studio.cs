@@ -82,18 +82,18 @@ public class Studio : IProfileData
 
     public void ReadSaveData(object jsonObject)
     {
-        IList timeAndRating = jsonObject as IList;
-        TimeSinceLastSingle = Json.Int32(timeAndRating[0]);
-        LastSinglePerformance = Json.Single(timeAndRating[1]);
+        IList savedValues = jsonObject as IList;
+        TimeSinceLastSingle = Json.Int32(savedValues[0]);
+        LastSinglePerformance = Json.Single(savedValues[1]);
 
         // Saves with only two entries keep whatever history is already in memory.
-        if (timeAndRating.Count > 2)
+        if (savedValues.Count > 2)
         {
             PerformanceHistory = new List<float>();
-            List<object> recent = timeAndRating[2] as List<object>;
-            for (int r = 0; r < recent.Count; r++)
+            List<object> savedHistory = savedValues[2] as List<object>;
+            for (int r = 0; r < savedHistory.Count; r++)
             {
-                PerformanceHistory.Add(Json.Single(recent[r]));
+                PerformanceHistory.Add(Json.Single(savedHistory[r]));
             }
         }
 

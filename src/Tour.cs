@@ -425,14 +425,14 @@ public class Tour
 
     float GetMerchCutForVenue(Venue venue, Dictionary<MerchType, int> soldMerch)
     {
-        float count = 0;
+        float venueCut = 0;
 
         foreach (var entry in soldMerch)
         {
-            count += entry.Key.CalcRake(venue.merchCut) * entry.Value;
+            venueCut += entry.Key.CalcRake(venue.merchCut) * entry.Value;
         }
 
-        return count;
+        return venueCut;
     }
 
     int GetAttendance(Venue venue)
@@ -555,8 +555,8 @@ public class Tour
 
     public bool TourSpansProvence(Map.ProvinceNames name)
     {
-        var provence = Player.Instance.map.GetProvince(name);
-        foreach(var town in provence)
+        var provinceTowns = Player.Instance.map.GetProvince(name);
+        foreach(var town in provinceTowns)
         {
             if (!TourContainsTown(town))
                 return false;

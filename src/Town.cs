@@ -56,9 +56,9 @@ public class Town
                 this.isHomeTown = false;
                 
                 // Seeds every ad type to false so that indexing AdCampaignHasExisted never throws.
-                foreach (Promotion.AdType i in Enum.GetValues(typeof(Promotion.AdType)))
+                foreach (Promotion.AdType adType in Enum.GetValues(typeof(Promotion.AdType)))
                 {
-                    AdCampaignHasExisted[i] = false;
+                    AdCampaignHasExisted[adType] = false;
                 }
 		}
 		
@@ -200,26 +200,26 @@ public class Town
 		/// <param name="jsonObject">Json object.</param>
 		public void FromJson(object jsonObject)
 		{
-				IList l = jsonObject as IList;
+				IList values = jsonObject as IList;
 				// Going through the setters triggers saves and UI refreshes while loading, and
 				// Fans is capped at Population.
-				Fans = Json.Int32 (l[0]);
-				IsHomeTown = (bool)l[1];
-				Visited = (bool)l[2];
-				ReadCustomDictionary (l[3]);
-				FanFatigue = Json.Int32 (l[4]);
-				PendingFatigue = Json.Int32 (l [5]);
+				Fans = Json.Int32 (values[0]);
+				IsHomeTown = (bool)values[1];
+				Visited = (bool)values[2];
+				ReadCustomDictionary (values[3]);
+				FanFatigue = Json.Int32 (values[4]);
+				PendingFatigue = Json.Int32 (values [5]);
 
                 //以最简单的方式赋值活动战役是否存在过。
-                if (l.Count > 6)
+                if (values.Count > 6)
                 {
-                    IList advert = l[6] as IList;
-                    if (advert != null)
+                    IList adHistory = values[6] as IList;
+                    if (adHistory != null)
                     {
-                        AdCampaignHasExisted[Promotion.AdType.flyers] = (bool)advert[0];
-                        AdCampaignHasExisted[Promotion.AdType.print] = (bool)advert[1];
-                        AdCampaignHasExisted[Promotion.AdType.radio] = (bool)advert[2];
-                        AdCampaignHasExisted[Promotion.AdType.broadcast] = (bool)advert[3];
+                        AdCampaignHasExisted[Promotion.AdType.flyers] = (bool)adHistory[0];
+                        AdCampaignHasExisted[Promotion.AdType.print] = (bool)adHistory[1];
+                        AdCampaignHasExisted[Promotion.AdType.radio] = (bool)adHistory[2];
+                        AdCampaignHasExisted[Promotion.AdType.broadcast] = (bool)adHistory[3];
                     }
                 }
         }

@@ -126,10 +126,10 @@ public class TownLineAligner : MonoBehaviour
             translateScreenPointsToReferenceResolution.x *= referenceWidth;
             translateScreenPointsToReferenceResolution.y *= (referenceHeight * referenceRatio);
 
-            float my_recip = translateScreenPointsToReferenceResolution.magnitude;
+            float lineLength = translateScreenPointsToReferenceResolution.magnitude;
             // Length runs along local x and lineWidth along y, so the rotation below points the
             // long side from pin to tail.
-            rectTransform.sizeDelta = new Vector2(my_recip, lineWidth);
+            rectTransform.sizeDelta = new Vector2(lineLength, lineWidth);
         }
         else
         {

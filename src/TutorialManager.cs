@@ -94,11 +94,11 @@ public class TutorialManager : MonoBehaviour, IProfileData
         Changes();
     }
 
-    public static void Remove (ITutorialInfo t)
+    public static void Remove (ITutorialInfo info)
 	{
         if (!IsEmpty)
         {
-            instance.tutorialList.Remove(t);
+            instance.tutorialList.Remove(info);
             Changes();
         }	 
 	}

@@ -269,9 +269,9 @@ public class VenueSearchFlyout : MonoBehaviour, ITutorialInfo {
             bandGateSlider.maxValue = toDisplay.type.MaxBandGate;
             bandGateSlider.value = toDisplay.bandGate;
 
-            bandGateSlider.onValueChanged.AddListener((slider)=>
+            bandGateSlider.onValueChanged.AddListener((value)=>
             {
-                toDisplay.bandGate = slider;
+                toDisplay.bandGate = value;
                 BandTicketText.text = string.Format("${0:#,0.00}", toDisplay.bandGate);
                 TicketPriceText.text = string.Format("${0:#,0.00}", toDisplay.TicketPrice);
             });
@@ -290,9 +290,9 @@ public class VenueSearchFlyout : MonoBehaviour, ITutorialInfo {
             NotEnoughGearText.gameObject.SetActive(!enoughGear);
             if (!enoughGear)
             {
-                GearType type = ScriptableSingleton<GearTypes>.Instance.GetMinimumGearForLevel(toDisplay.type.MinGearToBook);
+                GearType minimumGear = ScriptableSingleton<GearTypes>.Instance.GetMinimumGearForLevel(toDisplay.type.MinGearToBook);
 
-                NotEnoughGearText.text = string.Format(Localization.Get(notEnoughGearKey), type.Name);
+                NotEnoughGearText.text = string.Format(Localization.Get(notEnoughGearKey), minimumGear.Name);
             }
                                 
 
