@@ -141,7 +141,7 @@ public class GearStoreTests : IDisposable
         built.AddComponent<Canvas>();
         built.AddComponent<GraphicRaycaster>();
         search.FlatPayoutOnly = search.GatePayoutOnly = new GameObject[0];
-        Town town = Player.Instance.map.GameMap.Find(t => t.Name == "Toronto");
+        Town town = TestScene.Town("Toronto");
         town.Fans = 20000;
 
         foreach (int gear in new[] { 0, 1, 2 })

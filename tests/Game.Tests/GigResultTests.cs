@@ -39,7 +39,7 @@ public class GigResultTests
             earned += Player.Instance.bank.Cash - cash;
             ticketIncome += result.ticketSales;
             // Travel runs from the previous stop, the first from home.
-            Assert.Equal(string.Format("${0:#,0}", tour.TravelCostBetweenTowns(GigScene.Town(from[i]), venues[i].town)), Panel.TravelCostLabel.text);
+            Assert.Equal(string.Format("${0:#,0}", tour.TravelCostBetweenTowns(TestScene.Town(from[i]), venues[i].town)), Panel.TravelCostLabel.text);
             Assert.True(Panel.RevenuePanel.activeSelf);
             Assert.False(Panel.ExpensesPanel.activeSelf || Panel.PrevButton.gameObject.activeSelf);
             TestScene.Click(Panel.NextButton);
@@ -74,7 +74,7 @@ public class GigResultTests
     static Town Ottawa()
     {
         GigScene.Open("Halifax");
-        Town ottawa = GigScene.Town("Ottawa");
+        Town ottawa = TestScene.Town("Ottawa");
         ottawa.Fans = 1000;
         return ottawa;
     }
@@ -109,7 +109,7 @@ public class GigResultTests
         Assert.Equal(new[] { "5 @ $16.00", "$80.00", "0 @ $7.50", "$10.00", "$70.00", "$80.00", "10", "$870.00" },
             new[] { Panel.ShirtsSoldLabel.text, Panel.ShirtRevenueLabel.text, Panel.CDSSoldLabel.text, Panel.VenueMerchCutLabel.text,
                 Panel.ManagerMerchCutLabel.text, Panel.TotalMerchSalesLabel.text, Panel.TotalFans.text, Panel.TotalMoneyMade.text });
-        float travel = TourProfileData.ActiveTour.TravelCostBetweenTowns(GigScene.Town("Halifax"), ottawa);
+        float travel = TourProfileData.ActiveTour.TravelCostBetweenTowns(TestScene.Town("Halifax"), ottawa);
         // The expenses page: the gross less both cuts, the stock, the venue and travel is the bank's $870 less $90 and travel.
         Assert.Equal(new[] { "$1,080.00", "$40", "$50", string.Format("${0:#,0}", travel), string.Format("${0:#,0}", 300 + travel), string.Format("${0:#,0}", 780 - travel), "$10.00", "$200.00" },
             new[] { Panel.TotalRevenueLabel.text, Panel.MerchCostLabel.text, Panel.VenueCostLabel.text, Panel.TravelCostLabel.text, Panel.TotalCostLabel.text,
@@ -147,7 +147,7 @@ public class GigResultTests
         bank.TakeLoan(bank.AvailableLoans[0]);
         Loan loan = bank.HeldLoans[0];
         float owed = loan.CurrentValue, due = loan.MinPayment;
-        Town ottawa = GigScene.Town("Ottawa"), montreal = GigScene.Town("Montreal");
+        Town ottawa = TestScene.Town("Ottawa"), montreal = TestScene.Town("Montreal");
         ottawa.SetAdvertising(new AdCampaign { Duration = 1 });
         montreal.SetAdvertising(new AdCampaign { Duration = 2 });
         player.studio.NewSingleRecorded(new RhythmGameSummary { PerformanceRating = 0.9f });

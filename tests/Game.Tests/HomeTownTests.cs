@@ -116,11 +116,6 @@ public static class HomeTownScene
         }
         return null;
     }
-
-    public static Town Town(string name)
-    {
-        return Player.Instance.map.GameMap.Find(t => t.Name == name);
-    }
 }
 
 public class HomeTownTests
@@ -160,7 +155,7 @@ public class HomeTownTests
         Assert.Equal("Would you like Toronto as a hometown?", ui.confirmationPanel.messageLabel.text);
         TestScene.Click(ui.confirmationPanel.confirmButton);
 
-        Town toronto = HomeTownScene.Town("Toronto");
+        Town toronto = TestScene.Town("Toronto");
         Assert.Same(toronto, Player.Instance.map.HomeTown);
         Assert.Equal(100, toronto.Fans);
         Assert.Equal(new[] { TestScene.MainScreen }, TestScene.Stack());
@@ -240,7 +235,7 @@ public class HomeTownTests
         TestScene.Click(map.provinces[0].GetComponent<Button>());
         TestScene.Click(HomeTownScene.TownButton("Ottawa", true));
         TestScene.Click(TestScene.UI.confirmationPanel.confirmButton);
-        Assert.Same(HomeTownScene.Town("Ottawa"), Player.Instance.map.HomeTown);
+        Assert.Same(TestScene.Town("Ottawa"), Player.Instance.map.HomeTown);
         Assert.False(map.provinceZoom.provincePanel.activeSelf);
         Assert.Equal(TestScene.MainScreen, TestScene.Top);
 
@@ -259,7 +254,7 @@ public class HomeTownTests
         HomeTownScene.NewGameWithHomeTown("Toronto");
         UIManager ui = TestScene.UI;
         Bank bank = Player.Instance.bank;
-        Town toronto = HomeTownScene.Town("Toronto"), vancouver = HomeTownScene.Town("Vancouver");
+        Town toronto = TestScene.Town("Toronto"), vancouver = TestScene.Town("Vancouver");
         int cost = (int)new Tour().TravelCostBetweenTowns(vancouver, toronto);
         Assert.InRange(cost, 800, 900);
 

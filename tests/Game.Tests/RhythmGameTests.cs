@@ -112,22 +112,17 @@ static class GigScene
         TestScene.UI.playGigPanel = Prompt;
         TestScene.UI.gigResultPanel = Results;
         TestScene.UI.gameEndScreen = End;
-        Player.Instance.map.SetupAsHomeTown(Town(homeTown));
+        Player.Instance.map.SetupAsHomeTown(TestScene.Town(homeTown));
         TestScene.TopBar.gameObject.SetActive(true);
         CanvasStack.Push(TestScene.MainScreen, false);
         EngineLoop.Step();
-    }
-
-    public static Town Town(string name)
-    {
-        return Player.Instance.map.GameMap.Find(t => t.Name == name);
     }
 
     /// <summary>A venue as tour planning books it; a payout makes it a flat-payout venue.</summary>
     public static Venue Venue(string town, int capacity, float bandGate, float venueGate, float cost = 0, float payout = 0, float merchCut = 0.25f)
     {
         VenueType type = VenueTypes.Instance.Types[0];
-        return new Venue { Name = type.Name, town = Town(town), type = type, capacity = capacity, bandGate = bandGate, venueGate = venueGate,
+        return new Venue { Name = type.Name, town = TestScene.Town(town), type = type, capacity = capacity, bandGate = bandGate, venueGate = venueGate,
             cost = cost, flatPayout = payout > 0, payout = payout, merchCut = merchCut };
     }
 

@@ -11,7 +11,7 @@ public class SaveLoadTests
 
     static Town Town(string name)
     {
-        return HomeTownScene.Town(name);
+        return TestScene.Town(name);
     }
 
     [Fact]

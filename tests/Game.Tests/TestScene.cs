@@ -204,6 +204,11 @@ public static class TestScene
         get { return CanvasStack.Peek(); }
     }
 
+    public static Town Town(string name)
+    {
+        return Player.Instance.map.GameMap.Find(t => t.Name == name);
+    }
+
     /// <summary>The canvases on the stack, top first.</summary>
     public static List<Canvas> Stack()
     {

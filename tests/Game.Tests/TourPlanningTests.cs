@@ -111,15 +111,10 @@ static class TourScene
         {
             TestScene.UI.rhythmGameView = Game;
         }
-        Player.Instance.map.SetupAsHomeTown(Town(homeTown));
+        Player.Instance.map.SetupAsHomeTown(TestScene.Town(homeTown));
         CanvasStack.Push(TestScene.MainScreen, false);
         CanvasStack.Push(Screen.GetComponent<Canvas>(), true);
         EngineLoop.Step();
-    }
-
-    public static Town Town(string name)
-    {
-        return Player.Instance.map.GameMap.Find(t => t.Name == name);
     }
 
     public static MapPanel Map
@@ -319,7 +314,7 @@ public class TourPlanningTests
         TourScene.Open();
         NegotiationPanel n = TourScene.Negotiation;
         LocationFlyout f = TourScene.Flyout;
-        TourScene.Town("Stephenville").Fans = 1000;
+        TestScene.Town("Stephenville").Fans = 1000;
         TourScene.ShowGateVenue("Stephenville");
         float cost = TourScene.Money(TourScene.Venues.CostText);
         TestScene.Click(TourScene.Venues.AcceptButton);
@@ -386,8 +381,8 @@ public class TourPlanningTests
         TourScene.Venues.Exit();
         // A worn-out crowd in a theatre: the small-audience warning, once.
         Player.Instance.gear.CurrentGear = ScriptableSingleton<GearTypes>.Instance.Types[1];
-        TourScene.Town("Thunder Bay").Fans = 1000;
-        TourScene.Town("Thunder Bay").FanFatigue = 5000;
+        TestScene.Town("Thunder Bay").Fans = 1000;
+        TestScene.Town("Thunder Bay").FanFatigue = 5000;
         TourScene.PickTown("Thunder Bay");
         TestScene.Click(TourScene.Venues.NextButton);
         TestScene.Click(TourScene.Venues.NextButton);
